@@ -21,7 +21,7 @@ namespace Default
 			/// list is long enough. Needs at least one element when index is out of range. With
 			/// Count 2 and index 4, three clones are added and elements[4] is returned.
 			/// </summary>
-			public static T GetElementOrClone<T>(List<T> elements, int index) where T : MonoBehaviour
+			public static T GetElementOrClone<T>(this List<T> elements, int index) where T : MonoBehaviour
 			{
 				if (elements.Count > index)
 				{

@@ -146,7 +146,7 @@ namespace Dordevel
         /// <summary>
         /// The counter is bumped even when the key was absent.
         /// </summary>
-        public static void DeleteKey(string key, bool useCrypto)
+        public static void DeleteKey(string key, bool useCrypto = false)
         {
             var cryptedKey = key;
             // The hash is used only when both the caller and the preferences ask for it; reads

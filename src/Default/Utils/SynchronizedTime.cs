@@ -52,8 +52,8 @@ namespace Default.Utils
                 if (currentTimerTime > _lastTimerTime)
                 {
                     _currentTime = _currentTime.AddMilliseconds(currentTimerTime - _lastTimerTime);
-                    _lastTimerTime = currentTimerTime;
                 }
+                _lastTimerTime = currentTimerTime;
             }
             else
             {

@@ -1,0 +1,42 @@
+// Stand-in for Unity's UnityEngine.AI NavMesh, NavMeshHit and NavMeshPath: every point is on the mesh, a path is a straight line.
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus
+    {
+        PathComplete,
+        PathPartial,
+        PathInvalid
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+    }
+
+    public sealed class NavMeshPath
+    {
+        public Vector3[] corners { get; internal set; } = new Vector3[0];
+        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+        // The one area every point lies in: area 0, "Walkable"; a mask without its bit finds nothing, as in Unity.
+        const int Walkable = 1;
+
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = (areaMask & Walkable) != 0 ? sourcePosition : Vector3.zero };
+            return (areaMask & Walkable) != 0;
+        }
+
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        {
+            bool found = (areaMask & Walkable) != 0;
+            path.corners = found ? new[] { sourcePosition, targetPosition } : new Vector3[0];
+            path.status = found ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
+            return found;
+        }
+    }
+}

@@ -166,6 +166,7 @@ namespace Data
                     if (MissionIndex < predefinedMissions.Length)
                     {
                         missions[i] = predefinedMissions[MissionIndex].Clone;
+                        missions[i].Index = i;
                         MissionIndex++;
                     }
                     else

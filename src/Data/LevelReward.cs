@@ -13,7 +13,8 @@ namespace Data
             Unit,
             Map,
             Case,
-            Money
+            Money,
+            Skin
         }
 
         public RewardType Type;

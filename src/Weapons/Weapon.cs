@@ -14,7 +14,7 @@ namespace Weapons
 	{
 		public float Health;
 		public float Time;
-		public ShieldObject Object;
+		public Game.Unit.ShieldObject Object;
 	}
 }
 

@@ -79,7 +79,10 @@ namespace UnityEngine
             type = Type.GetType(name);
             if (type == null)
             {
-                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                // The game's assemblies loaded beside this one come first, so each load context
+                // of the game finds its own types.
+                var own = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(AssetLoader).Assembly).Assemblies;
+                foreach (var assembly in own.Concat(AppDomain.CurrentDomain.GetAssemblies()))
                 {
                     type = assembly.GetType(name);
                     if (type != null)

@@ -71,7 +71,10 @@ namespace Game.Unit {
                 yield break;
             }
 
-            // Runs until FinishShoot clears the handle, pushing the unit every physics step.
+            // StartCoroutine runs this up to the first yield before it hands back the handle, so
+            // the loop waits a step for it. Runs until FinishShoot clears the handle, pushing the
+            // unit every physics step.
+            yield return wait;
             while (offensiveRoutine != null) {
                 WeaponController.Unit.UnitPhysics.Move(step);
                 yield return wait;

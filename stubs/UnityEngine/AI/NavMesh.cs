@@ -22,21 +22,18 @@ namespace UnityEngine.AI
     public static class NavMesh
     {
         public const int AllAreas = -1;
-        // The one area every point lies in: area 0, "Walkable"; a mask without its bit finds nothing, as in Unity.
-        const int Walkable = 1;
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = (areaMask & Walkable) != 0 ? sourcePosition : Vector3.zero };
-            return (areaMask & Walkable) != 0;
+            hit = new NavMeshHit { position = sourcePosition };
+            return true;
         }
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
-            bool found = (areaMask & Walkable) != 0;
-            path.corners = found ? new[] { sourcePosition, targetPosition } : new Vector3[0];
-            path.status = found ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
-            return found;
+            path.corners = new[] { sourcePosition, targetPosition };
+            path.status = NavMeshPathStatus.PathComplete;
+            return true;
         }
     }
 }

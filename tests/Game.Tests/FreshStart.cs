@@ -17,7 +17,7 @@ namespace Game.Tests
     /// </summary>
     internal sealed class FreshStart : AssemblyLoadContext
     {
-        static readonly string[] own = { "Game", "Stubs", "Example", "Game.Tests" };
+        static readonly string[] own = { "Game", "Stubs", "Game.Tests" };
 
         protected override Assembly Load(AssemblyName name)
         {

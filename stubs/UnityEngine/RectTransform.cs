@@ -3,55 +3,26 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
-        Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
-        Vector2 m_pivot = new Vector2(0.5f, 0.5f);
-        Vector2 m_sizeDelta = new Vector2(100f, 100f);
-        Vector2 m_anchoredPosition;
         float m_z;
 
         internal RectTransform()
         {
         }
 
-        public Vector2 anchorMin
-        {
-            get { return m_anchorMin; }
-            set { m_anchorMin = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_anchorMax; }
-            set { m_anchorMax = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_pivot; }
-            set { m_pivot = value; }
-        }
-
-        public Vector2 sizeDelta
-        {
-            get { return m_sizeDelta; }
-            set { m_sizeDelta = value; }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return m_anchoredPosition; }
-            set { m_anchoredPosition = value; }
-        }
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        public Vector2 anchoredPosition { get; set; }
 
         public Vector2 offsetMax
         {
-            get { return m_anchoredPosition + (m_sizeDelta * (Vector2.one - m_pivot)); }
+            get { return anchoredPosition + (sizeDelta * (Vector2.one - pivot)); }
             set
             {
                 var offset = value - offsetMax;
-                m_sizeDelta += offset;
-                m_anchoredPosition += (offset * (m_pivot));
+                sizeDelta += offset;
+                anchoredPosition += (offset * (pivot));
             }
         }
 
@@ -60,12 +31,12 @@ namespace UnityEngine
         {
             get
             {
-                var size = m_sizeDelta;
+                var size = sizeDelta;
                 if (parentT is RectTransform p)
                 {
-                    size += (p.rect.size * (m_anchorMax - m_anchorMin));
+                    size += (p.rect.size * (anchorMax - anchorMin));
                 }
-                return new Rect(-m_pivot.x * size.x, -m_pivot.y * size.y, size.x, size.y);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
 
@@ -77,7 +48,7 @@ namespace UnityEngine
                 return Vector2.zero;
             }
             var r = p.rect;
-            var a = new Vector2(m_anchorMin.x + (m_anchorMax.x - m_anchorMin.x) * m_pivot.x, m_anchorMin.y + (m_anchorMax.y - m_anchorMin.y) * m_pivot.y);
+            var a = new Vector2(anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x, anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y);
             return new Vector2(r.x + r.width * a.x, r.y + r.height * a.y);
         }
 
@@ -85,12 +56,12 @@ namespace UnityEngine
         {
             get
             {
-                var p = AnchorReference() + m_anchoredPosition;
+                var p = AnchorReference() + anchoredPosition;
                 return new Vector3(p.x, p.y, m_z);
             }
             set
             {
-                m_anchoredPosition = new Vector2(value.x, value.y) - AnchorReference();
+                anchoredPosition = new Vector2(value.x, value.y) - AnchorReference();
                 m_z = value.z;
             }
         }
@@ -99,10 +70,10 @@ namespace UnityEngine
         {
             if (other is RectTransform r)
             {
-                m_anchorMin = r.m_anchorMin;
-                m_anchorMax = r.m_anchorMax;
-                m_pivot = r.m_pivot;
-                m_sizeDelta = r.m_sizeDelta;
+                anchorMin = r.anchorMin;
+                anchorMax = r.anchorMax;
+                pivot = r.pivot;
+                sizeDelta = r.sizeDelta;
             }
             base.CopyFrom(other);
         }

@@ -115,24 +115,9 @@ namespace Game
 			return damaged;
 		}
 
-		/// <summary>
-		/// Finds the destroyable object a collider belongs to: on the collider itself, or through
-		/// a DestroyableObjectCollider on it.
-		/// </summary>
 		protected bool ColliderToTarget(Collider collider, out DestroyableObject target)
 		{
-			target = collider.GetComponent<DestroyableObject>();
-
-			if (target == null)
-			{
-				DestroyableObjectCollider objectCollider = collider.GetComponent<DestroyableObjectCollider>();
-
-				if (objectCollider != null)
-				{
-					target = objectCollider.Object;
-				}
-			}
-
+			target = DestroyableObjectCollider.Find(collider);
 			return target != null;
 		}
 	}

@@ -24,5 +24,24 @@ namespace Game
 				return destroyableObject;
 			}
 		}
+
+		/// <summary>
+		/// The destroyable object a collider belongs to: on the collider itself, or through a
+		/// DestroyableObjectCollider on it; null for anything else.
+		/// </summary>
+		public static DestroyableObject Find(Collider collider)
+		{
+			DestroyableObject target = collider.GetComponent<DestroyableObject>();
+			if (target == null)
+			{
+				DestroyableObjectCollider objectCollider = collider.GetComponent<DestroyableObjectCollider>();
+				if (objectCollider != null)
+				{
+					target = objectCollider.Object;
+				}
+			}
+
+			return target;
+		}
 	}
 }

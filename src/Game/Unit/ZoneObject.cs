@@ -55,16 +55,7 @@ namespace Game.Unit
 				return;
 			}
 
-			DestroyableObject target = other.GetComponent<DestroyableObject>();
-			if (target == null)
-			{
-				DestroyableObjectCollider objectCollider = other.GetComponent<DestroyableObjectCollider>();
-				if (objectCollider != null)
-				{
-					target = objectCollider.Object;
-				}
-			}
-
+			DestroyableObject target = DestroyableObjectCollider.Find(other);
 			if (target == null || target == this || !target.IsAlive || targets.Contains(target))
 			{
 				return;

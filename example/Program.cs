@@ -2,6 +2,7 @@
 // commands, one a line, from standard input (see README.md).
 using System;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -9,6 +10,8 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        // The game's scripts, which the scenes name.
+        Assembly.Load("Game");
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "Menu_scene");
         Host.Frame();
         string line;
@@ -48,6 +51,33 @@ public static class Program
             case "key":
                 Host.PressKey(Enum.Parse<KeyCode>(rest));
                 Host.Frame();
+                break;
+            case "click":
+                if (Host.Click(rest))
+                {
+                    Host.Frame();
+                }
+                break;
+            case "drag":
+                string[] drag = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (drag.Length != 3)
+                {
+                    throw new FormatException();
+                }
+                if (Host.Drag(drag[0], float.Parse(drag[1], CultureInfo.InvariantCulture), float.Parse(drag[2], CultureInfo.InvariantCulture)))
+                {
+                    Host.Frame();
+                }
+                break;
+            case "type":
+                string[] typed = rest.Split(' ', 2);
+                if (Host.Type(typed[0], typed.Length > 1 ? typed[1] : ""))
+                {
+                    Host.Frame();
+                }
+                break;
+            case "screen":
+                Console.Write(Host.ScreenText());
                 break;
             case "scene":
                 Console.WriteLine(SceneManager.GetActiveScene().name);

@@ -2,7 +2,6 @@ using Data;
 using DG.Tweening;
 using Hangar.CasePanel;
 using Hangar.LevelRewards;
-using Maps;
 using PlayerInfo;
 using UnityEngine;
 using Dordevel.UI;
@@ -14,11 +13,11 @@ namespace Hangar
     /// </summary>
     public class GainRewardPopup : AbstractPopup
     {
-        [SerializeField] RewardField caseField;
-        [SerializeField] RewardField unitField;
-        [SerializeField] RewardField unitExpirienceField;
-        [SerializeField] RewardField mapField;
-        [SerializeField] RewardField moneyField;
+        [SerializeField] LevelRewards.RewardField caseField;
+        [SerializeField] LevelRewards.RewardField unitField;
+        [SerializeField] LevelRewards.RewardField unitExpirienceField;
+        [SerializeField] LevelRewards.RewardField mapField;
+        [SerializeField] LevelRewards.RewardField moneyField;
         [SerializeField] Transform animationTarget;
 
         private Sequence showAnimation;

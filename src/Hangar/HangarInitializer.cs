@@ -6,8 +6,6 @@ using DG.Tweening;
 using Dordevel;
 using Dordevel.UI;
 using Game;
-using Game.Bullets;
-using Game.PlayerControls;
 using Game.Unit;
 using PlayerInfo;
 using UnityEngine;
@@ -34,6 +32,7 @@ namespace Hangar {
             Default.Utils.SynchronizedTime.Init();
             PlayerInfoInitializer.Init();
             DailyMissionsTracker.CheckInstance();
+            Purchases.PurchasesManager.Init();
         }
 
         private IEnumerator Start() {

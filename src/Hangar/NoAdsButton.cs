@@ -15,7 +15,7 @@ namespace Hangar
             // Hidden when the shop is unavailable, when ad removal is already owned, or when the
             // store lists no "no_ads" product. GetPurchase only runs once the first two checks
             // pass.
-            if (!Purchaser.Instance.IsShopAvailable() || SavePrefs.Get<int>("no_ads") == 1 || !GetPurchase())
+            if (!Purchaser.Instance.IsShopAvailable() || SavePrefs.GetInt("no_ads") == 1 || !GetPurchase())
             {
                 gameObject.SetActive(false);
             }

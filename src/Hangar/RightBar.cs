@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
-using CoreGame;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Dordevel;

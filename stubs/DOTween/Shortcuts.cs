@@ -1,4 +1,4 @@
-// Stands in for DOTween's ShortcutExtensions on Transform and RectTransform (DOMove, DOLocalMove, DORotate, DOLocalRotate, DOScale, DOAnchorPos, DOAnchorPosX).
+// Stands in for DOTween's ShortcutExtensions on Transform, RectTransform and CanvasGroup (DOMove, DOLocalMove, DORotate, DOLocalRotate, DOScale, DOAnchorPos, DOAnchorPosX, DOFade).
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
@@ -48,6 +48,11 @@ namespace DG.Tweening
                 target.anchoredPosition = p;
             };
             return DOTween.Make<Vector2, Vector2, VectorOptions>(() => target.anchoredPosition, setX, s => t => new Vector2(s.x + (endValue - s.x) * t, s.y), duration).SetTarget(target);
+        }
+
+        public static TweenerCore<float, float, FloatOptions> DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            return DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration).SetTarget(target);
         }
 
         static TweenerCore<Quaternion, Vector3, QuaternionOptions> Rotate(DOGetter<Quaternion> getter, DOSetter<Quaternion> setter, Vector3 endValue, float duration)

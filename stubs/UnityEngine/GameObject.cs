@@ -51,6 +51,11 @@ namespace UnityEngine
             get { return m_transform; }
         }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";

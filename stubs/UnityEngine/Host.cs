@@ -1,4 +1,5 @@
-// Stand-in for the Unity player loop: the stand-in's own entry (not a Unity name) that runs frames, passes input in and resets state.
+// Stand-in for the Unity player loop: the stand-in's own entry (not a Unity name) that runs frames, passes input in (keys,
+// taps, drags, typed text), prints the screen and resets state.
 //
 // Internal hooks for the other stand-ins:
 //   new GameObject(string name, bool asset)           asset == true: built outside any scene (scene.name ""), no lifecycle calls;
@@ -87,6 +88,50 @@ namespace UnityEngine
             Input.Press(key);
         }
 
+        // A tap on the active object whose path ends with the given one (see UI/ScreenText.cs): false if there is none.
+        public static bool Click(string path)
+        {
+            var go = UI.ScreenText.Find(path);
+            if (go != null)
+            {
+                EventSystems.Pointer.Click(go);
+            }
+            return go != null;
+        }
+
+        public static bool Drag(string path, float dx, float dy)
+        {
+            var go = UI.ScreenText.Find(path);
+            if (go != null)
+            {
+                EventSystems.Pointer.Drag(go, dx, dy);
+            }
+            return go != null;
+        }
+
+        // Enters the text into the object's InputField and ends the edit.
+        public static bool Type(string path, string text)
+        {
+            var go = UI.ScreenText.Find(path);
+            var field = go?.GetComponent<UI.InputField>();
+            if (go != null && field == null)
+            {
+                Console.WriteLine("error: no input field at " + path);
+            }
+            else if (field != null)
+            {
+                field.text = text;
+                field.onEndEdit.Invoke(field.text);
+            }
+            return field != null;
+        }
+
+        // What the screen shows, a line an object.
+        public static string ScreenText()
+        {
+            return UI.ScreenText.Describe();
+        }
+
         public static void SetAxis(string axisName, float value)
         {
             Input.axes[axisName] = value;
@@ -102,10 +147,18 @@ namespace UnityEngine
             Lifecycle.Broadcast("OnApplicationFocus", focused);
         }
 
-        // OnApplicationQuit on every active behaviour, then the Quitting hook (PlayerPrefs saves).
+        // OnApplicationQuit on every active behaviour, then, as in Unity, every live object is destroyed (OnDisable,
+        // OnDestroy), then the Quitting hook (PlayerPrefs saves).
         public static void Quit()
         {
             Lifecycle.Broadcast("OnApplicationQuit");
+            foreach (var t in Transform.roots.ToArray())
+            {
+                if (t.go.live && t.go)
+                {
+                    Object.Kill(t.go);
+                }
+            }
             Raise(Quitting);
             HasQuit = true;
         }

@@ -27,7 +27,7 @@ namespace Dordevel.Example
 
         public void ShowAd()
         {
-            DordevelLocator.getPlugin().ShowInterstitial( () =>
+            DordevelLocator.getPlugin().ShowRewardedVideoAd( () =>
             {
                 Debug.Log("Rewarded!");
                 textField.text = "Rewarded!";

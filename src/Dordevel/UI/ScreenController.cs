@@ -80,6 +80,11 @@ namespace Dordevel.UI
             // Destroy(this) removes only this component, not its GameObject.
             if (_instance != null)
             {
+                // The scene is loaded again (back from a battle): once it has loaded, the
+                // surviving controller shows this scene's first screen.
+                _waitForLoadedScene = gameObject.scene.name;
+                _pendingArgs = null;
+                _pendingType = Type.GetType(FirstScreen);
                 Destroy(this);
                 return;
             }

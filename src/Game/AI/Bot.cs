@@ -1,7 +1,6 @@
 using Default;
 using Game.Unit;
 using UnityEngine;
-using UI.Minimap;
 
 namespace Game.AI
 {

@@ -14,8 +14,6 @@ using System.Linq;
 
 using Dordevel;
 
-using Weapon = Game.Unit.Weapon;
-
 namespace Game.UI
 {
 	public class GameOverWindow : AnimatorHolder

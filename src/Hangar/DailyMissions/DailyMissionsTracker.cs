@@ -55,6 +55,14 @@ namespace Hangar.DailyMissions
             CheckMissionsTimeOut(timeoutSeconds);
         }
 
+        /// <summary>
+        /// The scheduled check: Invoke calls only parameterless methods.
+        /// </summary>
+        private void CheckMissionsTimeOut()
+        {
+            CheckMissionsTimeOut(0f);
+        }
+
         private void OnMoneyChanged(Money.Param type, int curValue)
         {
             if (type == Money.Param.Experience)

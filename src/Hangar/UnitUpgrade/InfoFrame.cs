@@ -87,7 +87,7 @@ namespace Hangar.UnitUpgrade
             if (!Money.Check(unitLvl.Price))
             {
                 SoundManager.PlayClick();
-                NotePopup.Show(upgradeButton.transform.position, new Vector3(-50, 100), NotePopup.Allow.LeftBottom, Localizator.s(UnitsInfo.GetLevel(unit.Level).Price.Type == MoneyType.Money ? "no_money" : "no_crystal").ToLower());
+                NotePopup.Show(upgradeButton.transform.position, new Vector3(-50, 100), NotePopup.Allow.LeftBottom, Localizator.s(UnitsInfo.GetLevel(unit.Level).Price.Type == Money.Param.Money ? "no_money" : "no_crystal").ToLower());
                 return;
             }
             // Charged at the current level's price, before LevelUp raises the level.

@@ -70,7 +70,8 @@ namespace UnityEngine.UI
             return found;
         }
 
-        // One line for each active object with a Text, Button, Toggle, Slider, InputField or filled Image.
+        // One line for each active object with a Text (a line break shown as \n), Button, Toggle, Slider, InputField or filled
+        // Image.
         internal static string Describe()
         {
             var lines = new StringBuilder();
@@ -80,7 +81,7 @@ namespace UnityEngine.UI
                 var text = go.GetComponent<Text>();
                 if (text != null && text.enabled)
                 {
-                    line.Append(" \"" + text.text + "\"");
+                    line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
                 }
                 var input = go.GetComponent<InputField>();
                 if (input != null)

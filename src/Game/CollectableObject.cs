@@ -20,8 +20,9 @@ namespace Game {
         }
 
         private void OnTriggerEnter(Collider other) {
+            // A unit reaching it through two colliders at once collects it only once.
             UnitController unit = DestroyableObjectCollider.Find(other) as UnitController;
-            if (unit == null || !unit.IsAlive) {
+            if (!isActiveAndEnabled || unit == null || !unit.IsAlive) {
                 return;
             }
 

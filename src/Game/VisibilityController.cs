@@ -20,7 +20,7 @@ namespace Game
 
         private static List<UnitObject> tanks;
 
-        private static Utils.EmptyBehaviour emptyBehaviour;
+        private static Default.Utils.EmptyBehaviour emptyBehaviour;
 
         private static readonly Vector3 upForRaycast = new Vector3(0f, 0.1f, 0f);
 
@@ -53,7 +53,7 @@ namespace Game
             }
             else
             {
-                emptyBehaviour = new GameObject("VisibilityControllerChecker").AddComponent<Utils.EmptyBehaviour>();
+                emptyBehaviour = new GameObject("VisibilityControllerChecker").AddComponent<Default.Utils.EmptyBehaviour>();
             }
 
             emptyBehaviour.StartCoroutine(Checker());

@@ -1,4 +1,4 @@
-// Stands in for DOTween's ShortcutExtensions on Transform, RectTransform and CanvasGroup (DOMove, DOLocalMove, DORotate, DOLocalRotate, DOScale, DOAnchorPos, DOAnchorPosX, DOFade).
+// Stands in for DOTween's ShortcutExtensions on Transform, RectTransform and CanvasGroup (DOMove, DOLocalMove, DORotate, DOLocalRotate, DOScale, DOAnchorPos, DOAnchorPosX, DOFade, DOColor).
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
@@ -53,6 +53,11 @@ namespace DG.Tweening
         public static TweenerCore<float, float, FloatOptions> DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration).SetTarget(target);
+        }
+
+        public static TweenerCore<Color, Color, ColorOptions> DOColor(this UnityEngine.UI.Graphic target, Color endValue, float duration)
+        {
+            return DOTween.To(() => target.color, x => target.color = x, endValue, duration).SetTarget(target);
         }
 
         static TweenerCore<Quaternion, Vector3, QuaternionOptions> Rotate(DOGetter<Quaternion> getter, DOSetter<Quaternion> setter, Vector3 endValue, float duration)

@@ -39,6 +39,12 @@ namespace UnityEngine
             return true;
         }
 
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
+        {
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, null, out Vector2 local);
+            return rect.rect.Contains(local);
+        }
+
         // Where a point of a UI object lies on the screen, and back.
         internal static Vector2 WorldToScreen(Transform t, Vector3 world)
         {

@@ -1,4 +1,4 @@
-// Stands in for Unity's rendering types: Renderer, MeshRenderer, TrailRenderer, Material, Texture, Texture2D, RenderTexture and Sprite. Nothing is drawn; values are kept.
+// Stands in for Unity's rendering types: Renderer, MeshRenderer, TrailRenderer, Material, Shader, Texture, Texture2D, RenderTexture and Sprite. Nothing is drawn; values are kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -109,6 +109,14 @@ namespace UnityEngine
         public float GetFloat(string name)
         {
             return values.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        }
+    }
+
+    public static class Shader
+    {
+        // A value every material's shader may read; nothing is drawn here.
+        public static void SetGlobalVector(string name, Vector4 value)
+        {
         }
     }
 

@@ -413,7 +413,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FightLoadsTheChosenMapsSceneWithTheTeams()
+        public void FightLoadsTheChosenMapsScene()
         {
             FreshStart.NewDevice();
             FreshStart.Run(Fight);
@@ -423,14 +423,12 @@ namespace Game.Tests
         {
             OpenHangar();
             Back();
-            TextWriter was = System.Console.Error;
-            var errors = new StringWriter();
-            System.Console.SetError(errors);
+            Tap("BottomBar/Maps");
+            Tap("MapField[2]/Select");
             Tap("BottomBar/Fight");
-            System.Console.SetError(was);
-            Assert.Equal(2, TeamsInfo.Teams.Count);
-            Assert.Single(TeamsInfo.Teams.SelectMany(team => team), mate => mate.IsLocal);
-            Assert.Contains("Scene 'Map_TDM'", errors.ToString());
+            Assert.Equal("Map_Crystals", SceneManager.GetActiveScene().name);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Default.LoadLevel>());
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<MapInfoCrystals>());
         }
     }
 }

@@ -1,4 +1,3 @@
-using UI.Minimap;
 using UnityEngine;
 
 namespace Game.AI

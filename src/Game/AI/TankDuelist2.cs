@@ -509,14 +509,14 @@ namespace Game.AI
                         }
                     }
                     float w = 0;
-                    float sqrtClosest = Mathf.Sqrt(closestCrystals);
+                    float sqrtClosest = Mathf.Sqrt(distMag);
                     if (sqrtClosest < 10f)
                     {
                         w = 0.9f;
                     }
-                    else if (closestCrystals < 100)
+                    else if (distMag < 100)
                     {
-                        w = (100 - closestCrystals) * 0.01f;
+                        w = (100 - distMag) * 0.01f;
                     }
                     w *= weight;
                     if (w > maxWeight)

@@ -116,7 +116,7 @@ namespace Game.UI
                 // Clicking during a running animation jumps to its final state instead of closing.
                 if (showSequence != null && showSequence.IsActive() && showSequence.IsPlaying())
                 {
-                    showSequence.onComplete();
+                    showSequence.Kill(true);
                     return;
                 }
             }

@@ -34,7 +34,7 @@ namespace Game.UI
             healthCont.Init(playerTank.UnitController);
 
             var targetting = Instantiate(Resources.Load<GameObject>("PlayerTargetting")).GetComponentInChildren<PlayerTargetting>();
-            targetting.Init(playerTank);
+            targetting.Init(playerTank, true);
 
             playerTank.UnitController.OnDie.AddListener(ShowDeathMessage);
             // OnInit fires again on respawn, which hides the death notice.

@@ -3,7 +3,6 @@ using Game.Unit;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Weapon = Game.Unit.Weapon;
 
 namespace Game.UI
 {

@@ -54,6 +54,7 @@ namespace Game.Unit {
             if (angle > Weapon.ScatterAngle)
                 return;
 
+            attacked.Add(obj);
             obj.Hit(Weapon.GetDamage(shootParams.level), shootParams.sender);
 
             if (resetCooldownOnKill && !obj.IsAlive) {

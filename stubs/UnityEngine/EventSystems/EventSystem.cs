@@ -1,7 +1,8 @@
-// Stand-in for Unity's UnityEngine.EventSystems: the pointer and drag handler interfaces, PointerEventData and
-// EventSystem. Taps and drags come from the Host (Host.Click, Host.Drag): each event goes to the nearest object, from
+// Stand-in for Unity's UnityEngine.EventSystems: the pointer and drag handler interfaces, PointerEventData, RaycastResult
+// and EventSystem. Taps and drags come from the Host (Host.Click, Host.Drag): each event goes to the nearest object, from
 // the one tapped up through its parents, that has an active and enabled handler for it, as ExecuteEvents does.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.EventSystems
@@ -51,53 +52,94 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
     }
 
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+    }
+
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current
         {
             get { return FindObjectOfType<EventSystem>(); }
         }
+
+        // The UI objects with an enabled Graphic under the point, the one in front first.
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.AddRange(Pointer.Under(eventData.position).Select(go => new RaycastResult { gameObject = go }));
+        }
     }
 
     internal static class Pointer
     {
-        // A tap on the object: pointer down, up and click.
+        // The frames a drag lasts: the finger moves a step each frame and then lets go.
+        const int DragFrames = 25;
+
+        // A tap: pointer down, up and click.
         internal static void Click(GameObject go)
         {
-            var data = new PointerEventData(EventSystem.current) { position = ScreenPosition(go) };
-            Input.mousePosition = data.position;
-            Input.Press(KeyCode.Mouse0);
-            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            var data = Press(ref go);
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
         }
 
-        // A press on the object moved by (dx, dy) pixels, then released: no click follows a drag.
+        // A press moved by (dx, dy) pixels over DragFrames frames, then released: no click follows a drag.
         internal static void Drag(GameObject go, float dx, float dy)
         {
-            var data = new PointerEventData(EventSystem.current) { position = ScreenPosition(go) };
-            Input.mousePosition = data.position;
-            Input.Press(KeyCode.Mouse0);
-            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            var data = Press(ref go);
             Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
-            data.delta = new Vector2(dx, dy);
-            data.position += data.delta;
-            Input.mousePosition = data.position;
-            Send<IDragHandler>(go, h => h.OnDrag(data));
+            data.delta = new Vector2(dx, dy) / DragFrames;
+            for (int i = 0; i < DragFrames; i++)
+            {
+                data.position += data.delta;
+                Input.mousePosition = data.position;
+                Send<IDragHandler>(go, h => h.OnDrag(data));
+                Host.Frame();
+            }
             data.delta = Vector2.zero;
             Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
         }
 
-        // The centre of a UI object on the screen; the screen's centre for anything else.
-        static Vector2 ScreenPosition(GameObject go)
+        // A UI object is pressed at its centre, another object that takes pointer events itself at the screen's centre.
+        // Anything else is pressed where the camera shows it, and the press goes to the UI object in front there that
+        // takes pointer events, if any, as Unity's raycasters would send it.
+        static PointerEventData Press(ref GameObject go)
         {
+            var data = new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) };
             if (go.transform is RectTransform rt)
             {
                 var r = rt.rect;
-                return RectTransformUtility.WorldToScreen(rt, rt.TransformPoint(new Vector3(r.center.x, r.center.y, 0f)));
+                data.position = RectTransformUtility.WorldToScreen(rt, rt.TransformPoint(new Vector3(r.center.x, r.center.y, 0f)));
             }
-            return new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+            else if (!Handles(go) && Camera.main != null)
+            {
+                data.position = Camera.main.WorldToScreenPoint(go.transform.position);
+                go = Under(data.position).FirstOrDefault(Handles) ?? go;
+            }
+            Input.mousePosition = data.position;
+            Input.Press(KeyCode.Mouse0);
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            return data;
+        }
+
+        static bool Handles(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.GetComponents<Component>().Any(c => c is IEventSystemHandler && (!(c is Behaviour b) || b.isActiveAndEnabled)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        internal static IEnumerable<GameObject> Under(Vector2 screenPoint)
+        {
+            return Object.FindObjectsOfType<UI.Graphic>().Where(g => g.enabled && g.rectTransform != null
+                && RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, screenPoint)).Select(g => g.gameObject).Reverse();
         }
 
         static void Send<T>(GameObject go, Action<T> handle) where T : class, IEventSystemHandler

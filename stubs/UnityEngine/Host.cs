@@ -92,21 +92,23 @@ namespace UnityEngine
         public static bool Click(string path)
         {
             var go = UI.ScreenText.Find(path);
-            if (go != null)
+            if (go == null)
             {
-                EventSystems.Pointer.Click(go);
+                return false;
             }
-            return go != null;
+            EventSystems.Pointer.Click(go);
+            return true;
         }
 
         public static bool Drag(string path, float dx, float dy)
         {
             var go = UI.ScreenText.Find(path);
-            if (go != null)
+            if (go == null)
             {
-                EventSystems.Pointer.Drag(go, dx, dy);
+                return false;
             }
-            return go != null;
+            EventSystems.Pointer.Drag(go, dx, dy);
+            return true;
         }
 
         // Enters the text into the object's InputField and ends the edit.

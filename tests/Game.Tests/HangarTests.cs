@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Data;
 using Dordevel;
 using Dordevel.Purchasing;
@@ -10,6 +8,7 @@ using PlayerInfo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Player;
 
 namespace Game.Tests
 {
@@ -18,58 +17,6 @@ namespace Game.Tests
     /// </summary>
     public class HangarTests
     {
-        /// <summary>
-        /// The start: Menu_scene loads and the hangar settles.
-        /// </summary>
-        static void OpenHangar()
-        {
-            // The game's scripts, which the scene names, as the start loads them.
-            Assembly.Load("Game");
-            SceneManager.LoadScene("Menu_scene");
-            Host.Frames(30);
-        }
-
-        static void Tap(string path, int frames = 30)
-        {
-            Assert.True(Host.Click(path), path);
-            Host.Frames(frames);
-        }
-
-        static void Back()
-        {
-            Host.PressKey(KeyCode.Escape);
-            Host.Frames(30);
-        }
-
-        static string Line(string path)
-        {
-            return Host.ScreenText().Split('\n').FirstOrDefault(l => l.StartsWith(path + ":") || l.Contains("/" + path + ":"));
-        }
-
-        static bool Shown(string path)
-        {
-            return Line(path) != null;
-        }
-
-        /// <summary>
-        /// What the console gets while the action runs.
-        /// </summary>
-        static string Console(Action action)
-        {
-            TextWriter was = System.Console.Out;
-            var output = new StringWriter();
-            System.Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                System.Console.SetOut(was);
-            }
-            return output.ToString();
-        }
-
         [Fact]
         public void TheHangarShowsThePlayersTankBarsAndTheDailyMissionsOnTheFirstStartOnly()
         {

@@ -107,6 +107,7 @@ namespace Game.UI
                 gameOver = true;
                 spawner.Stop();
                 onGameOver?.Invoke(leader == playerTeam);
+                ScoreCounter.OnGameFinish.Invoke(leader == playerTeam);
             }
         }
 

@@ -112,6 +112,7 @@ namespace Game.UI
 						{
 							gameOver = true;
 							onTimeEnd?.Invoke(pointControlled == GameInfo.PlayerUnit.UnitController.Team);
+							ScoreCounter.OnGameFinish.Invoke(pointControlled == GameInfo.PlayerUnit.UnitController.Team);
 							return;
 						}
 						else
@@ -134,6 +135,7 @@ namespace Game.UI
 						{
 							gameOver = true;
 							onTimeEnd?.Invoke(pointControlled == GameInfo.PlayerUnit.UnitController.Team);
+							ScoreCounter.OnGameFinish.Invoke(pointControlled == GameInfo.PlayerUnit.UnitController.Team);
 							return;
 						}
 					}

@@ -36,6 +36,12 @@ namespace Hangar {
         }
 
         private IEnumerator Start() {
+            // A new player is taken into the tutorial first.
+            if(!TutorialIntroController.IsComplete && !Default.Utils.ExperimentTracker.GetExperiment(Default.Utils.ExperimentTracker.ExperimentType.NoTutorial)) {
+                TutorialIntroController.Show();
+                yield break;
+            }
+
             SoundManager.PlayMusic("SampleArtist_-_Unreached");
 
             // Passing null only re-checks level rewards and shows the level-up window if the level

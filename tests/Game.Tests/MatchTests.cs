@@ -181,7 +181,7 @@ namespace Game.Tests
             Assert.Contains(bots, bot => (bot.transform.position - spawns[bot]).magnitude > 3f);
             Assert.Equal(new[] { "ability", "weapon" }, fired.OrderBy(x => x));
             Assert.Contains(bots, bot => GameInfo.DamageTaken[bot.UnitController] > 0f);
-            Assert.True(Shown("HealthBarsController/Bars/Bar/text"));
+            Assert.True(Shown("HealthBarsController/Bars/Bar[2]/text"));
 
             UnitObject enemy = Enemies[0];
             enemy.UnitController.Hit(1000f, Me.UnitController);

@@ -14,12 +14,15 @@ namespace Game.Tests
     internal static class Player
     {
         /// <summary>
-        /// The start: Menu_scene loads and the hangar settles.
+        /// The start for a player past the tutorial: Menu_scene loads and the hangar settles.
         /// </summary>
         internal static void OpenHangar()
         {
             // The game's scripts, which the scene names, as the start loads them.
             Assembly.Load("Game");
+            // A player who has been through the tutorial.
+            Dordevel.SavePrefs.Init();
+            TutorialIntroController.IsComplete = true;
             SceneManager.LoadScene("Menu_scene");
             Host.Frames(30);
         }

@@ -123,7 +123,7 @@ namespace Default.Utils
             WaitForSeconds tryDelay = new WaitForSeconds(5f);
             while (!Synchronized)
             {
-                WWW request = new WWW(TIME_SERVER_ADRESS);
+                WWW request = new WWW(Environment.GetEnvironmentVariable("TIME_SERVER_ADRESS") ?? TIME_SERVER_ADRESS);
                 yield return request;
                 long unixTime = 0;
                 long.TryParse(request.text, out unixTime);

@@ -15,7 +15,8 @@ namespace Game.UI
         private static readonly Vector3 barHeight = new Vector3(0f, 2f, 0f);
 
         /// <summary>
-        /// One bar a unit, cloned from the first: its filled Image shows the health.
+        /// The first bar is the template the units' bars are cloned from, unit i's being bar i + 1;
+        /// a bar's filled Image shows the health.
         /// </summary>
         [SerializeField] private List<HealthBarInfo> bars;
         [SerializeField] private PlayerReloadBar reloadBar;
@@ -28,12 +29,11 @@ namespace Game.UI
 
             for (int i = 0; i < GameInfo.Units.Count; i++)
             {
-                bars.GetElementOrClone(i).Show(GameInfo.Units[i].UnitInfo.Icon, GameInfo.Units[i].UnitController.Name);
+                bars.GetElementOrClone(i + 1).Show(GameInfo.Units[i].UnitInfo.Icon, GameInfo.Units[i].UnitController.Name);
             }
 
-            // The reload bar joins the player's bar once every bar is cloned, so no clone copies it.
             int playerIndex = GameInfo.Units.FindIndex(unit => unit.UnitController == player);
-            reloadBar.Show(GameInfo.Units[playerIndex], bars[playerIndex].transform);
+            reloadBar.Show(GameInfo.Units[playerIndex], bars[playerIndex + 1].transform);
         }
 
         private void LateUpdate()
@@ -47,9 +47,10 @@ namespace Game.UI
             for (int i = 0; i < GameInfo.Units.Count; i++)
             {
                 UnitObject unit = GameInfo.Units[i];
-                HealthBarInfo bar = bars[i];
+                // Units that join later (the tutorial's dummies) get their bars here.
+                HealthBarInfo bar = bars.GetElementOrClone(i + 1);
                 // Teammates' bars always show and enemies' only while the team sees them.
-                bool shown = unit.UnitController.IsAlive && (unit.UnitController.Team == player.Team || seen.Contains(unit));
+                bool shown = unit.UnitController.IsAlive && unit.gameObject.activeInHierarchy && (unit.UnitController.Team == player.Team || seen.Contains(unit));
                 if (shown != bar.gameObject.activeSelf)
                 {
                     if (shown)

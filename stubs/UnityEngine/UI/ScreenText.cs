@@ -104,7 +104,7 @@ namespace UnityEngine.UI
                     line.Append(" [slider " + slider.value.ToString("0.00", CultureInfo.InvariantCulture) + "]");
                 }
                 var image = go.GetComponent<Image>();
-                if (image != null && image.type == Image.Type.Filled)
+                if (image != null && image.enabled && image.type == Image.Type.Filled)
                 {
                     line.Append(" [filled " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + "]");
                 }

@@ -113,9 +113,9 @@ namespace UnityEngine.EventSystems
                 var r = rt.rect;
                 data.position = RectTransformUtility.WorldToScreen(rt, rt.TransformPoint(new Vector3(r.center.x, r.center.y, 0f)));
             }
-            else if (!Handles(go) && Camera.main != null)
+            else if (!Handles(go) && Camera.main is Camera camera)
             {
-                data.position = Camera.main.WorldToScreenPoint(go.transform.position);
+                data.position = camera.WorldToScreenPoint(go.transform.position);
                 go = Under(data.position).FirstOrDefault(Handles) ?? go;
             }
             Input.mousePosition = data.position;
@@ -126,14 +126,7 @@ namespace UnityEngine.EventSystems
 
         static bool Handles(GameObject go)
         {
-            for (var t = go.transform; t != null; t = t.parent)
-            {
-                if (t.gameObject.GetComponents<Component>().Any(c => c is IEventSystemHandler && (!(c is Behaviour b) || b.isActiveAndEnabled)))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return Handlers<IEventSystemHandler>(go).Length > 0;
         }
 
         internal static IEnumerable<GameObject> Under(Vector2 screenPoint)
@@ -144,25 +137,31 @@ namespace UnityEngine.EventSystems
 
         static void Send<T>(GameObject go, Action<T> handle) where T : class, IEventSystemHandler
         {
-            for (var t = go.transform; t != null; t = t.parent)
+            foreach (var h in Handlers<T>(go))
             {
-                var handlers = t.gameObject.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).ToArray();
-                if (handlers.Length > 0)
+                try
                 {
-                    foreach (var h in handlers)
-                    {
-                        try
-                        {
-                            handle(h as T);
-                        }
-                        catch (Exception e)
-                        {
-                            Lifecycle.Log(e);
-                        }
-                    }
-                    return;
+                    handle(h);
+                }
+                catch (Exception e)
+                {
+                    Lifecycle.Log(e);
                 }
             }
+        }
+
+        // The active and enabled handlers of the nearest object, from this one up through its parents, that has any.
+        static T[] Handlers<T>(GameObject go) where T : class, IEventSystemHandler
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                var handlers = t.gameObject.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToArray();
+                if (handlers.Length > 0)
+                {
+                    return handlers;
+                }
+            }
+            return Array.Empty<T>();
         }
     }
 }

@@ -44,6 +44,7 @@ namespace Game.UI
             }
 
             List<UnitObject> seen = VisibilityController.GetTeamVisible(player.Team);
+            Camera camera = Camera.main;
             for (int i = 0; i < GameInfo.Units.Count; i++)
             {
                 UnitObject unit = GameInfo.Units[i];
@@ -67,7 +68,7 @@ namespace Game.UI
                 {
                     bar.GetComponent<Image>().fillAmount = unit.UnitController.HealthAmount;
                     RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)bar.transform.parent,
-                        Camera.main.WorldToScreenPoint(unit.transform.position + barHeight), null, out Vector2 point);
+                        camera.WorldToScreenPoint(unit.transform.position + barHeight), null, out Vector2 point);
                     bar.transform.localPosition = point;
                 }
             }

@@ -17,7 +17,7 @@ namespace Default.Utils
 
         private static IEnumerator CheckRoutine(GameObject checker, Action onSuccess, Action onFail)
         {
-            WWW request = new WWW(Environment.GetEnvironmentVariable("TIME_SERVER_ADRESS") ?? SynchronizedTime.TIME_SERVER_ADRESS);
+            WWW request = new WWW(SynchronizedTime.ServerAddress);
             yield return request;
             UnityEngine.Object.Destroy(checker);
             if (request.error == null)

@@ -13,6 +13,11 @@ namespace Default.Utils
     {
         public const string TIME_SERVER_ADRESS = "http://api.timeserver.example/timestamp.php";
 
+        /// <summary>
+        /// The environment variable of the same name points the game at another server.
+        /// </summary>
+        public static string ServerAddress => Environment.GetEnvironmentVariable("TIME_SERVER_ADRESS") ?? TIME_SERVER_ADRESS;
+
         private static SynchronizedTime _instantinate;
         private static AndroidJavaClass _timerReceiver;
         private DateTime _currentTime;
@@ -123,7 +128,7 @@ namespace Default.Utils
             WaitForSeconds tryDelay = new WaitForSeconds(5f);
             while (!Synchronized)
             {
-                WWW request = new WWW(Environment.GetEnvironmentVariable("TIME_SERVER_ADRESS") ?? TIME_SERVER_ADRESS);
+                WWW request = new WWW(ServerAddress);
                 yield return request;
                 long unixTime = 0;
                 long.TryParse(request.text, out unixTime);

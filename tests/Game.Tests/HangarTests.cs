@@ -136,7 +136,7 @@ namespace Game.Tests
             Back();
             PlayerCases.AddCase(0);
             PlayerCases.AddCase(0);
-            Assert.True(Shown("CasePanel/CaseSlot2/Open"));
+            Assert.True(Shown("CasePanel/CaseSlot2/icon/Open"));
 
             Money.Add(Money.Param.PremiumMoney, -6);
             Tap("CasePanel/CaseSlot1");
@@ -160,6 +160,7 @@ namespace Game.Tests
             Assert.Equal(0, PlayerCases.CaseCount);
             Assert.Equal(5, Money.Get(Money.Param.PremiumMoney));
             Assert.True(Shown("CasePanel/CaseSlot1/Empty") && Shown("BottomBar/Fight"));
+            Assert.Single(Host.ScreenText().Split('\n'), line => line.Contains("CasePanel/CaseSlot1/"));
         }
 
         [Fact]
@@ -178,18 +179,17 @@ namespace Game.Tests
             Assert.Equal("LevelRewards/Container/Map/mapName: \"The Hill\"", Line("LevelRewards/Container/Map/mapName"));
             Back();
 
-            // What a battle brings, then its game over window's way back to the hangar.
-            PlayerCases.AddCase(1);
+            // The experience a battle brings, then its game over window's way back to the hangar.
             Money.Add(Money.Param.Experience, 100);
             Default.LoadLevel.Show("Menu_scene", false);
             Host.Frames(60);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Dordevel.UI.ScreenController>());
             Assert.True(Shown("BottomBar/Fight"));
             Assert.Equal("LevelUp/levelText: \"2\"", Line("LevelUp/levelText"));
-            Assert.True(Shown("CasePanel/CaseSlot1/Open"));
+            Assert.True(Shown("CasePanel/CaseSlot1/Empty"));
 
             Tap("LevelUp/Close", 60);
-            Assert.Equal("GainRewardPopup/Case/name: \"common\\ncase!\"", Line("GainRewardPopup/Case/name"));
+            Assert.Equal("GainRewardPopup/Case/name: \"bonus\\ncase!\"", Line("GainRewardPopup/Case/name"));
             Tap("GainRewardPopup/Click");
             Assert.True(Shown("CaseOpen/NextStep"));
             Assert.Equal(0, PlayerCases.InstantCaseCount);

@@ -341,19 +341,29 @@ namespace Game.Tests
 
         static void PickUp()
         {
-            OpenMap("Map_TDM");
+            OpenMap("Map_TDM", "\"Time\": 10", "\"Time\": 2");
             StopBots();
             CollectablePlace[] places = UnityEngine.Object.FindObjectOfType<MapInfo>().CollectablePlaces;
+            UnitObject enemy = Enemies[0];
             Vector3 start = Me.transform.position;
-            float health = Me.UnitParams[UnitParams.ParamType.Health];
             Place(Me, places[0].transform.position);
             Place(Me, places[1].transform.position);
             Place(Me, start);
-            Assert.Equal(1.5f, Me.UnitParams[UnitParams.ParamType.Damage]);
-            Assert.Equal(health * 1.5f, Me.UnitParams[UnitParams.ParamType.Health], 3);
             Assert.All(places, place => Assert.False(place.Object.gameObject.activeSelf));
 
-            Host.Seconds(15.5f);
+            // The gun reaches 12: twice that with both range bonuses, until they expire.
+            Place(enemy, Me.transform.position + new Vector3(0f, 0f, 20f));
+            Me.WeaponController.Shoot(Weapon.Purpose.Basic, Vector3.forward);
+            Host.Seconds(1f);
+            float health = enemy.UnitController.HealthAmount;
+            Assert.True(health < 1f);
+            Thread.Sleep(2100);
+            Host.Seconds(1f);
+            Me.WeaponController.Shoot(Weapon.Purpose.Basic, Vector3.forward);
+            Host.Seconds(1f);
+            Assert.Equal(health, enemy.UnitController.HealthAmount);
+
+            Host.Seconds(12.5f);
             Assert.All(places, place => Assert.True(place.Object.gameObject.activeSelf));
         }
 
@@ -393,7 +403,7 @@ namespace Game.Tests
             string said = Console(() => Tap("BattleReward/Click"));
             Assert.Contains("Dordevel: interstitial shown", said);
             Assert.Equal("Menu_scene", SceneManager.GetActiveScene().name);
-            Assert.True(Shown("BottomBar/Fight") && Shown("CasePanel/CaseSlot1/Open"));
+            Assert.True(Shown("BottomBar/Fight") && Shown("CasePanel/CaseSlot1/icon/Open"));
         }
     }
 }

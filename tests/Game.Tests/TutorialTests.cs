@@ -22,13 +22,15 @@ namespace Game.Tests
         {
             Assembly.Load("Game");
             SceneManager.LoadScene("Menu_scene");
-            Host.Frames(10);
+            Host.Frame();
         }
 
         static void FirstStart()
         {
             Start();
             Assert.Equal("Tutorial_scene", SceneManager.GetActiveScene().name);
+            Assert.False(Shown("Tutorial/Complete"));
+            Host.Frames(9);
             Assert.Equal("Tutorial/Hint: \"Drive into the marked area with the stick on the left\"", Line("Tutorial/Hint"));
             Assert.False(Shown("InputWeapon/Basic/Fill"));
 

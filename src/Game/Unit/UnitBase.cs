@@ -58,5 +58,10 @@ namespace Game.Unit {
 
             return obj;
         }
+
+        private void FixedUpdate() {
+            // Bonuses expire only when their params are refreshed.
+            UnitParams.Refresh();
+        }
     }
 }

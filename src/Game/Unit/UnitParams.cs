@@ -105,7 +105,7 @@ namespace Game.Unit {
         }
 
         /// <summary>
-        /// Must be called for bonuses to expire; nothing here calls it on a timer.
+        /// Must be called for bonuses to expire; the unit that holds the params calls it each fixed step.
         /// </summary>
         public void Refresh() {
             var now = DateTime.Now;

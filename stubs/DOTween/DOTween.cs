@@ -39,18 +39,6 @@ namespace DG.Tweening
             return Make<Color, Color, ColorOptions>(getter, setter, s => t => s + (endValue - s) * t, duration);
         }
 
-        // Tweens only the alpha of a colour; the other channels stay as the target has them.
-        public static TweenerCore<Color, Color, ColorOptions> ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
-        {
-            DOSetter<Color> alphaOnly = c =>
-            {
-                var current = getter();
-                current.a = c.a;
-                setter(current);
-            };
-            return Make<Color, Color, ColorOptions>(getter, alphaOnly, s => t => new Color(s.r, s.g, s.b, s.a + (endValue - s.a) * t), duration);
-        }
-
         internal static TweenerCore<T1, T2, TOptions> Make<T1, T2, TOptions>(DOGetter<T1> getter, DOSetter<T1> setter, Func<T1, Func<float, T1>> begin, float duration) where TOptions : struct
         {
             return TweenManager.Register(new TweenerCore<T1, T2, TOptions>(getter, setter, begin, duration));

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Collider, SphereCollider, BoxCollider and CapsuleCollider: world-space shapes from the transform.
+// Stand-in for Unity's Collider, SphereCollider and BoxCollider: world-space shapes from the transform.
 namespace UnityEngine
 {
     public abstract class Collider : Component
@@ -78,28 +78,6 @@ namespace UnityEngine
             var s = transform.lossyScale;
             var half = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)) * 0.5f;
             return UnityEngine.Shape.Box(transform.TransformPoint(center), transform.rotation, half);
-        }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        // The axis of the height: 0 = X, 1 = Y, 2 = Z.
-        public int direction { get; set; } = 1;
-
-        internal override Shape Shape()
-        {
-            var s = transform.lossyScale;
-            int i = Mathf.Clamp(direction, 0, 2);
-            float r = radius * Max(s[(i + 1) % 3], s[(i + 2) % 3]);
-            float half = Mathf.Max(0f, Mathf.Abs(height * s[i]) * 0.5f - r);
-            var axis = Vector3.zero;
-            axis[i] = 1f;
-            axis = (transform.rotation * axis).normalized;
-            var c = transform.TransformPoint(center);
-            return UnityEngine.Shape.Capsule(c - axis * half, c + axis * half, r);
         }
     }
 }

@@ -40,10 +40,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -153,7 +149,6 @@ namespace UnityEngine
     {
         internal const int Fixed = 0;
         internal const int Update = 1;
-        internal const int End = 2;
 
         internal static readonly List<Coroutine> running = new List<Coroutine>();
 
@@ -281,7 +276,7 @@ namespace UnityEngine
             }
         }
 
-        // Resumes what waits for this point of the frame: Fixed after FixedUpdate, Update after Update, End at the frame's end.
+        // Resumes what waits for this point of the frame: Fixed after FixedUpdate, Update after Update.
         internal static void Resume(int point)
         {
             foreach (var co in running.ToArray())
@@ -300,11 +295,7 @@ namespace UnityEngine
             {
                 return y is WaitForFixedUpdate;
             }
-            if (point == End)
-            {
-                return y is WaitForEndOfFrame;
-            }
-            if (y is WaitForFixedUpdate || y is WaitForEndOfFrame || co.stepFrame == Time.frameCount)
+            if (y is WaitForFixedUpdate || co.stepFrame == Time.frameCount)
             {
                 return false;
             }

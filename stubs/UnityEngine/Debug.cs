@@ -11,9 +11,7 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Console.WriteLine(Text(message)); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + Text(message)); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + Text(message)); }
-        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + Text(exception)); }
     }
 }

@@ -18,7 +18,7 @@
 //   AsyncOperation.Run(Func<float> step): step runs at the start of each frame until it returns >= 1 (then isDone).
 //   IPendingYield { bool KeepWaiting }: a coroutine yielding such an object waits while KeepWaiting.
 //   GameObject.Message(name, args...): calls a method by name on every MonoBehaviour of the object (physics messages).
-//   Time.LevelLoaded(), Input.mousePosition (internal set), Input.axes.
+//   Time.LevelLoaded(), Input.mousePosition (internal set).
 //   Host.OnReset (clear static state), Host.Quitting (after OnApplicationQuit), Host.FixedStep (after FixedUpdate, before
 //   WaitForFixedUpdate resumes), Host.UpdateStep (after Update and its coroutines, before LateUpdate; tweens).
 using System;
@@ -64,7 +64,6 @@ namespace UnityEngine
             Raise(UpdateStep);
             Lifecycle.Run("LateUpdate");
             RunInvokes();
-            Coroutines.Resume(Coroutines.End);
             RunDestroys();
             Input.EndFrame();
         }
@@ -132,21 +131,6 @@ namespace UnityEngine
         public static string ScreenText()
         {
             return UI.ScreenText.Describe();
-        }
-
-        public static void SetAxis(string axisName, float value)
-        {
-            Input.axes[axisName] = value;
-        }
-
-        public static void Pause(bool paused)
-        {
-            Lifecycle.Broadcast("OnApplicationPause", paused);
-        }
-
-        public static void Focus(bool focused)
-        {
-            Lifecycle.Broadcast("OnApplicationFocus", focused);
         }
 
         // OnApplicationQuit on every active behaviour, then, as in Unity, every live object is destroyed (OnDisable,
@@ -235,14 +219,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (inv.rate > 0f)
-                {
-                    inv.due += inv.rate;
-                }
-                else
-                {
-                    invokes.Remove(inv);
-                }
+                invokes.Remove(inv);
                 if (!inv.owner.destroyed)
                 {
                     Lifecycle.Call(inv.owner, inv.method);

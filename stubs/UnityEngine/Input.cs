@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input and KeyCode: keys pressed through Host.PressKey, axes set through Host.SetAxis.
+// Stand-in for Unity's UnityEngine.Input and KeyCode: keys pressed through Host.PressKey; no axes are passed in.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,17 +26,11 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         // Where the pointer is, in screen pixels; the UI stand-in moves it to what it taps.
         public static Vector3 mousePosition { get; internal set; }
 
         public static bool GetKeyDown(KeyCode key)
-        {
-            return down.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
         {
             return down.Contains(key);
         }
@@ -48,7 +42,7 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName)
         {
-            return axes.TryGetValue(axisName, out var value) ? value : 0f;
+            return 0f;
         }
 
         // A press counts (down and held) during the next frame only.
@@ -73,7 +67,6 @@ namespace UnityEngine
         {
             pressed.Clear();
             down.Clear();
-            axes.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -80,22 +80,12 @@ namespace UnityEngine
         // Calls the parameterless method after time seconds of game time (also while the object is inactive).
         public void Invoke(string methodName, float time)
         {
-            Schedule(methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Schedule(methodName, time, repeatRate);
-        }
-
-        void Schedule(string methodName, float time, float rate)
-        {
             if (Lifecycle.Find(GetType(), methodName, 0) == null)
             {
                 Console.Error.WriteLine("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
                 return;
             }
-            Host.invokes.Add(new Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = rate });
+            Host.invokes.Add(new Invocation { owner = this, method = methodName, due = Time.timeD + time });
         }
 
         public void CancelInvoke()
@@ -114,7 +104,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal string method;
         internal double due;
-        internal float rate;
     }
 
     // The MonoBehaviour messages and the order they come in.

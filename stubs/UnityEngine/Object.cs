@@ -106,14 +106,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj)
-            {
-                Kill(obj);
-            }
-        }
-
         internal static void Kill(Object obj)
         {
             if (obj.destroyed || obj.dying)

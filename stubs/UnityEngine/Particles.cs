@@ -1,7 +1,6 @@
-// Stands in for Unity's ParticleSystem and ParticleSystemRenderer: nothing is simulated, so there are never any particles; module settings are kept.
+// Stands in for Unity's ParticleSystem: nothing is simulated, so there are never any particles; module settings are kept.
 namespace UnityEngine
 {
-    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         bool emissionEnabled = true;
@@ -32,9 +31,5 @@ namespace UnityEngine
                 set { system.emissionEnabled = value; }
             }
         }
-    }
-
-    public sealed class ParticleSystemRenderer : Renderer
-    {
     }
 }

@@ -28,11 +28,6 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static float unscaledTime
-        {
-            get { return (float)unscaledTimeD; }
-        }
-
         public static float unscaledDeltaTime
         {
             get { return unscaledDelta; }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         // Every root transform (live and asset objects), in sibling order.
         internal static readonly List<Transform> roots = new List<Transform>();
@@ -271,14 +271,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            for (int i = 0; i < children.Count; i++)
-            {
-                yield return children[i];
-            }
         }
     }
 }

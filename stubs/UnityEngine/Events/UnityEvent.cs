@@ -87,12 +87,6 @@ namespace UnityEngine.Events
             runtimeCalls?.RemoveAll(d => d.Equals(call));
         }
 
-        // Removes the listeners added from code; persistent ones stay, as in Unity.
-        public void RemoveAllListeners()
-        {
-            runtimeCalls?.Clear();
-        }
-
         // Persistent listeners first, then a snapshot of the runtime ones (so listeners added or removed meanwhile
         // take effect from the next invoke).
         protected Delegate[] PrepareInvoke(Type[] argTypes, object[] args)

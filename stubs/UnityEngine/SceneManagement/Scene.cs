@@ -6,7 +6,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         static readonly List<string> names = new List<string> { "" };
-        static readonly List<bool> loaded = new List<bool> { false };
         static Scene active;
         static Scene dontDestroy;
 
@@ -25,11 +24,6 @@ namespace UnityEngine.SceneManagement
         public string name
         {
             get { return id < names.Count ? names[id] : ""; }
-        }
-
-        public bool isLoaded
-        {
-            get { return id < loaded.Count && loaded[id]; }
         }
 
         public bool IsValid()
@@ -82,17 +76,12 @@ namespace UnityEngine.SceneManagement
         internal static Scene Create(string name)
         {
             names.Add(name);
-            loaded.Add(true);
             return new Scene(names.Count - 1);
         }
 
         // A new loaded scene that becomes the active one; the old active scene counts as unloaded (single-scene load).
         internal static Scene Open(string name)
         {
-            if (active.IsValid())
-            {
-                loaded[active.id] = false;
-            }
             active = Create(name);
             return active;
         }
@@ -100,7 +89,6 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             names.RemoveRange(1, names.Count - 1);
-            loaded.RemoveRange(1, loaded.Count - 1);
             active = default(Scene);
             dontDestroy = default(Scene);
         }

@@ -24,14 +24,18 @@ namespace Game.Tests
             return own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
         }
 
+        internal const string TimeServerSetting = "TIME_SERVER_ADRESS";
+
         /// <summary>
-        /// Points PlayerPrefs at a new empty folder, as on a new device.
+        /// Points PlayerPrefs at a new empty folder, as on a new device, and the time server at a
+        /// closed port of this machine.
         /// </summary>
         public static string NewDevice()
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", dir);
+            Environment.SetEnvironmentVariable(TimeServerSetting, "http://127.0.0.1:9/");
             return dir;
         }
 

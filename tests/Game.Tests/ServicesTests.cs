@@ -18,8 +18,6 @@ namespace Game.Tests
     /// </summary>
     public class ServicesTests
     {
-        const string ServerSetting = "TIME_SERVER_ADRESS";
-
         static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -62,23 +60,17 @@ namespace Game.Tests
         public void TheClockTakesTheServersTimeOnlyWhenItIsLater()
         {
             int port = FreePort();
-            try
+            using (new TimeServer(port))
             {
-                using (new TimeServer(port))
-                {
-                    Environment.SetEnvironmentVariable(ServerSetting, Address(port));
-                    FreshStart.NewDevice();
-                    FreshStart.Run(ClockBehindTheServer);
-                    FreshStart.NewDevice();
-                    FreshStart.Run(ClockAheadOfTheServer);
-                }
                 FreshStart.NewDevice();
-                FreshStart.Run(NoServer);
+                Environment.SetEnvironmentVariable(FreshStart.TimeServerSetting, Address(port));
+                FreshStart.Run(ClockBehindTheServer);
+                FreshStart.NewDevice();
+                Environment.SetEnvironmentVariable(FreshStart.TimeServerSetting, Address(port));
+                FreshStart.Run(ClockAheadOfTheServer);
             }
-            finally
-            {
-                Environment.SetEnvironmentVariable(ServerSetting, null);
-            }
+            FreshStart.NewDevice();
+            FreshStart.Run(NoServer);
         }
 
         static void ClockBehindTheServer()
@@ -111,18 +103,11 @@ namespace Game.Tests
         public void TheTablesLoaderFetchesATextAndGivesNullWithoutAServer()
         {
             int port = FreePort();
-            try
+            using (new TimeServer(port))
             {
-                using (new TimeServer(port))
-                {
-                    Environment.SetEnvironmentVariable(ServerSetting, Address(port));
-                    FreshStart.NewDevice();
-                    FreshStart.Run(FetchTexts);
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(ServerSetting, null);
+                FreshStart.NewDevice();
+                Environment.SetEnvironmentVariable(FreshStart.TimeServerSetting, Address(port));
+                FreshStart.Run(FetchTexts);
             }
         }
 
@@ -130,7 +115,7 @@ namespace Game.Tests
         {
             string fetched = "none";
             string missing = "none";
-            GoogleDocsLoader.Load(Environment.GetEnvironmentVariable(ServerSetting), text => fetched = text);
+            GoogleDocsLoader.Load(Environment.GetEnvironmentVariable(FreshStart.TimeServerSetting), text => fetched = text);
             GoogleDocsLoader.Load(Address(FreePort()), text => missing = text);
             Wait(() => missing != "none");
             Assert.InRange(long.Parse(fetched), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 5, DateTimeOffset.UtcNow.ToUnixTimeSeconds());

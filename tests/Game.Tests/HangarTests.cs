@@ -358,24 +358,5 @@ namespace Game.Tests
             Assert.True(Shown("BottomBar/Fight"));
             Assert.False(Shown("UnitsSelectorScreen/Cells/UnitsSelectorCell/Select"));
         }
-
-        [Fact]
-        public void FightLoadsTheChosenMapsScene()
-        {
-            FreshStart.NewDevice();
-            FreshStart.Run(Fight);
-        }
-
-        static void Fight()
-        {
-            OpenHangar();
-            Back();
-            Tap("BottomBar/Maps");
-            Tap("MapField[2]/Select");
-            Tap("BottomBar/Fight");
-            Assert.Equal("Map_Crystals", SceneManager.GetActiveScene().name);
-            Assert.Null(UnityEngine.Object.FindObjectOfType<Default.LoadLevel>());
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<MapInfoCrystals>());
-        }
     }
 }

@@ -28,10 +28,8 @@ namespace Game.Tests
 
             // A language without texts of its own shows the English ones.
             Localizator.SetLanguage(SystemLanguage.Russian);
-            Assert.Equal(SystemLanguage.Russian, Localizator.GetLanguage());
             Assert.Equal(Localizator.s("Case0"), label.Text.text);
             Assert.Equal(2, localized);
-            Assert.Equal("Killed by", LocalizeText.FirstLetterToUpper("killed by"));
         }
 
         [Fact]

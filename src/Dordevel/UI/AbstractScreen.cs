@@ -36,7 +36,7 @@ namespace Dordevel.UI
         }
 
         /// <summary>
-        /// Coming back to this screen with the back key shows it again with the arguments it had.
+        /// Coming back to this screen with the back key shows it again, with no arguments.
         /// </summary>
         public virtual void Return()
         {

@@ -275,14 +275,14 @@ namespace UnityEngine
             }
         }
 
-        // Messages to every behaviour of an active live object (OnApplicationQuit, OnApplicationPause...).
-        internal static void Broadcast(string message, params object[] args)
+        // A message to every behaviour of an active live object (OnApplicationQuit).
+        internal static void Broadcast(string message)
         {
             foreach (var mb in behaviours.ToArray())
             {
                 if (!mb.destroyed && mb.go.live && mb.go.activeInHierarchy)
                 {
-                    Call(mb, message, args);
+                    Call(mb, message);
                 }
             }
         }

@@ -27,15 +27,15 @@ namespace Game.Tests
         internal const string TimeServerSetting = "TIME_SERVER_ADRESS";
 
         /// <summary>
-        /// Points PlayerPrefs at a new empty folder, as on a new device, and the time server at a
-        /// closed port of this machine.
+        /// Points PlayerPrefs at a new empty folder, as on a new device, and the time server at the
+        /// given address, by default a closed port of this machine.
         /// </summary>
-        public static string NewDevice()
+        public static string NewDevice(string timeServer = "http://127.0.0.1:9/")
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", dir);
-            Environment.SetEnvironmentVariable(TimeServerSetting, "http://127.0.0.1:9/");
+            Environment.SetEnvironmentVariable(TimeServerSetting, timeServer);
             return dir;
         }
 

@@ -62,11 +62,9 @@ namespace Game.Tests
             int port = FreePort();
             using (new TimeServer(port))
             {
-                FreshStart.NewDevice();
-                Environment.SetEnvironmentVariable(FreshStart.TimeServerSetting, Address(port));
+                FreshStart.NewDevice(Address(port));
                 FreshStart.Run(ClockBehindTheServer);
-                FreshStart.NewDevice();
-                Environment.SetEnvironmentVariable(FreshStart.TimeServerSetting, Address(port));
+                FreshStart.NewDevice(Address(port));
                 FreshStart.Run(ClockAheadOfTheServer);
             }
             FreshStart.NewDevice();
@@ -105,8 +103,7 @@ namespace Game.Tests
             int port = FreePort();
             using (new TimeServer(port))
             {
-                FreshStart.NewDevice();
-                Environment.SetEnvironmentVariable(FreshStart.TimeServerSetting, Address(port));
+                FreshStart.NewDevice(Address(port));
                 FreshStart.Run(FetchTexts);
             }
         }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System;
+using System.Globalization;
 
 namespace Data
 {
@@ -135,9 +136,9 @@ namespace Data
 					}
 				}
 
-				// Versions are compared as numbers. A lower version throws into the catch before
-				// any case is touched, and LoadEnd still runs.
-				if (version == null || Convert.ToSingle(version) < Convert.ToSingle(_current.Version))
+				// Versions are compared as numbers with a decimal point. A lower version throws into
+				// the catch before any case is touched, and LoadEnd still runs.
+				if (version == null || Convert.ToSingle(version, CultureInfo.InvariantCulture) < Convert.ToSingle(_current.Version, CultureInfo.InvariantCulture))
 				{
 					throw new ArgumentException("version from GD is not correct");
 				}
@@ -158,6 +159,7 @@ namespace Data
 					{
 						case nameof(Case.ID):
 							int caseId = Convert.ToInt32(splittedText[1]);
+							columnEditing = null;
 							
 							for (int j = 0; j < _current.items.Count; j++)
 							{
@@ -179,17 +181,16 @@ namespace Data
 							
 							break;
 						case nameof(Case.TimeToOpen):
-							// A field row before any ID row returns at once, without storing the
-							// version or calling LoadEnd.
-							if (columnEditing == null) return;
+							// A field row before any ID row, or after a blank row, is skipped.
+							if (columnEditing == null) break;
 							
-							// Replacing the comma lets "2,5" read as 2.5 under a culture that uses
-							// a decimal point.
-							columnEditing.TimeToOpen = Convert.ToSingle(splittedText[1].Replace(',','.'));
+							// Replacing the comma lets "2,5" read as 2.5, and the invariant culture
+							// reads the point as the decimal point on any device.
+							columnEditing.TimeToOpen = Convert.ToSingle(splittedText[1].Replace(',','.'), CultureInfo.InvariantCulture);
 							break;
 						
 						case nameof(Case.Resourses):
-							if (columnEditing == null) return;
+							if (columnEditing == null) break;
 
 							
 							// Grows the array by one per row and keeps the earlier rewards in
@@ -202,6 +203,7 @@ namespace Data
 							}
 
 							Case.DropResourse newResourse = new Case.DropResourse();
+							newResourse.reward = new LevelReward();
 							// Columns: reward type name, value (trailing \r removed because rows
 							// split on \n only), min count, max count.
 							newResourse.reward.Type = (LevelReward.RewardType) Enum.Parse(typeof(LevelReward.RewardType), splittedText[1]);
@@ -220,8 +222,9 @@ namespace Data
 				// old version while earlier rows stay applied.
 				_current.Version = version;
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				Debug.LogError(e);
 			}
 			
 			LoadEnd();

@@ -22,8 +22,9 @@ namespace Data
         private static DailyMissions _instance;
 
         /// <summary>
-        /// Raised with a slot index whenever a mission's progress or claim state changes, or a slot
-        /// is refilled; every raise re-saves that slot.
+        /// Raised with a slot index whenever the progress or claim state of the mission in that slot
+        /// changes, or a slot is refilled; every raise re-saves that slot. The asset's predefined
+        /// entries raise nothing.
         /// </summary>
         public readonly UnityEvent<int> OnMissionChanged = new Event<int>();
 
@@ -325,7 +326,7 @@ namespace Data
                     // is cut short.
                     progress = Mathf.Clamp(value, 0, ProgressMax);
 
-                    if (DailyMissions.Instance)
+                    if (DailyMissions.Instance && DailyMissions.Instance.missions?.ElementAtOrDefault(Index) == this)
                     {
                         DailyMissions.Instance.OnMissionChanged.Invoke(Index);
                     }
@@ -342,7 +343,7 @@ namespace Data
                 {
                     isClaimed = value;
 
-                    if (DailyMissions.Instance)
+                    if (DailyMissions.Instance && DailyMissions.Instance.missions?.ElementAtOrDefault(Index) == this)
                     {
                         DailyMissions.Instance.OnMissionChanged.Invoke(Index);
                     }

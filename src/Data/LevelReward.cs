@@ -58,9 +58,12 @@ namespace Data
                             type = PlayerInfo.Money.Param.PremiumMoney;
                             break;
                         default:
-                            // Other names are parsed against Param case-insensitively; a failure
-                            // leaves Money in place.
-                            type = (PlayerInfo.Money.Param)Enum.Parse(typeof(PlayerInfo.Money.Param), data[0], true);
+                            // Other names are parsed against Param case-insensitively; a number,
+                            // such as a bare amount, or a failure leaves Money in place.
+                            if (!int.TryParse(data[0], out _))
+                            {
+                                type = (PlayerInfo.Money.Param)Enum.Parse(typeof(PlayerInfo.Money.Param), data[0], true);
+                            }
                             break;
                     }
                 }

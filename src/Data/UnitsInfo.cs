@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Game.Unit;
 using UnityEngine;
 
@@ -212,10 +213,10 @@ namespace Data
 						switch (excelKey)
 						{
 							// Uses the current HealthLevelUp, so a column to its right does not
-							// change this health. float.Parse follows the current culture.
-							case "Health":			unitInfo.SetHealth(float.Parse(value));					break;
-							case "HealthLevelUp":	unitInfo.HealthLevelUp  = float.Parse(value);			break;
-							case "MoveSpeed":		unitInfo.MoveSpeed = float.Parse(value);				break;
+							// change this health. Numbers use a decimal point, whatever the device's culture.
+							case "Health":			unitInfo.SetHealth(float.Parse(value, CultureInfo.InvariantCulture));					break;
+							case "HealthLevelUp":	unitInfo.HealthLevelUp  = float.Parse(value, CultureInfo.InvariantCulture);			break;
+							case "MoveSpeed":		unitInfo.MoveSpeed = float.Parse(value, CultureInfo.InvariantCulture);				break;
 						}		
 					}
 				}

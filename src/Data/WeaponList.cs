@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Data
@@ -155,19 +156,19 @@ namespace Data
 
 						switch (excelKey)
 						{
-							case "ValueLevelUp":		weaponInfo.ValueLevelUp		= float.Parse(value);	break;
+							case "ValueLevelUp":		weaponInfo.ValueLevelUp		= float.Parse(value, CultureInfo.InvariantCulture);	break;
 							case "BurstVolume":			weaponInfo.BurstVolume		= int.Parse(value);		break;
-							case "ScatterAngle":		weaponInfo.ScatterAngle		= float.Parse(value);	break;
-							case "Range":				weaponInfo.Range			= float.Parse(value);	break;
-							case "BulletSpeed":			weaponInfo.BulletSpeed		= float.Parse(value);	break;
-							case "ComboRegenerationSpeed": weaponInfo.ComboRegenerationSpeed = float.Parse(value); break;
-							case "BurstDelay":			weaponInfo.BurstDelay		= float.Parse(value);	break;
-							case "AimDelay":			weaponInfo.AimDelay			= float.Parse(value);	break;
-							case "ShotDuration":		weaponInfo.ShotDuration		= float.Parse(value);	break;
-							case "PlaceTime":			weaponInfo.PlaceTime		= float.Parse(value);	break;
-							case "Damage":				weaponInfo.SetDamage(		float.Parse(value));	break;
+							case "ScatterAngle":		weaponInfo.ScatterAngle		= float.Parse(value, CultureInfo.InvariantCulture);	break;
+							case "Range":				weaponInfo.Range			= float.Parse(value, CultureInfo.InvariantCulture);	break;
+							case "BulletSpeed":			weaponInfo.BulletSpeed		= float.Parse(value, CultureInfo.InvariantCulture);	break;
+							case "ComboRegenerationSpeed": weaponInfo.ComboRegenerationSpeed = float.Parse(value, CultureInfo.InvariantCulture); break;
+							case "BurstDelay":			weaponInfo.BurstDelay		= float.Parse(value, CultureInfo.InvariantCulture);	break;
+							case "AimDelay":			weaponInfo.AimDelay			= float.Parse(value, CultureInfo.InvariantCulture);	break;
+							case "ShotDuration":		weaponInfo.ShotDuration		= float.Parse(value, CultureInfo.InvariantCulture);	break;
+							case "PlaceTime":			weaponInfo.PlaceTime		= float.Parse(value, CultureInfo.InvariantCulture);	break;
+							case "Damage":				weaponInfo.SetDamage(		float.Parse(value, CultureInfo.InvariantCulture));	break;
 							case "ComboMax":			weaponInfo.SetComboMax(		int.Parse(value));		break;
-							case "AffectTime":			weaponInfo.SetAffectTime(	float.Parse(value));	break;
+							case "AffectTime":			weaponInfo.SetAffectTime(	float.Parse(value, CultureInfo.InvariantCulture));	break;
 							// Any text other than "true" in any letter case sets false.
 							case "Aimable":				weaponInfo.Aimable			= value.ToLower() == "true"; break;
 						}		

@@ -202,6 +202,10 @@ namespace Game.Tests
             Assert.True(MapList.GetMap(2).IsAvailable);
             Assert.Equal("2", PlayerLevelsList.GetReward(3).Value);
             Assert.Equal(2400, PlayerLevelsList.ExpToLevel(9));
+
+            // A money reward whose value holds only its amount pays coins.
+            Money.Add(new LevelReward { Type = LevelReward.RewardType.Money, Value = "50" }.Price);
+            Assert.Equal(70, Money.Get(Money.Param.Money));
         }
 
         [Fact]

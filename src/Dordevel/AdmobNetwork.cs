@@ -99,19 +99,14 @@ namespace Dordevel
 		}
 
 		/// <summary>
-		/// The adapter name is cleared before the callbacks run, so a callback that starts a new ad
+		/// The adapter name is cleared before the callback runs, so a callback that starts a new ad
 		/// sees it already reset.
 		/// </summary>
 		private void HandleRewardBasedVideoClosed(object sender, System.EventArgs args) {
 			rewardedAdapter = null;
 
-			// The callbacks are optional, so each one is null-checked.
-			if (onComplete != null)
-				onComplete ();
-			
-			// onComplete runs before onClose, so a reward is granted before close handling. If the
-			// reward event already fired, onComplete runs a second time here, and receivers must
-			// tolerate a repeat call.
+			// Only onClose runs here: the reward comes from the rewarded event alone, so a video
+			// closed early grants nothing. The callback is optional, so it is null-checked.
 			if (onClose != null)
 				onClose ();
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -117,6 +118,18 @@ namespace Game.Tests
             Wait(() => missing != "none");
             Assert.InRange(long.Parse(fetched), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 5, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             Assert.Null(missing);
+
+            // A table's numbers read the same on a device whose culture writes decimals with a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { 1.5f, 2f }, GoogleDocsLoader.GetFloatValuesFromRow(new[] { "speed", "1.5", "2,0" }));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

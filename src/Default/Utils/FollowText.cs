@@ -30,7 +30,8 @@ namespace Default.Utils
 
         private void Start()
         {
-            if (text != null)
+            // Sets up once: Unity's Start after OnEnable's early call would store the shifted position.
+            if (text != null && textRT == null)
             {
                 textRT = text.GetComponent<RectTransform>();
                 // Keeps the text's original position so moveTextToCenter shifts from it rather
@@ -66,9 +67,9 @@ namespace Default.Utils
             {
                 Start();
             }
-            // A zero-width text rect means layout has not run yet; m_TextWidth is left unchanged
-            // so FixedUpdate retries.
-            if (textRT.rect.width == 0f)
+            // Without a text there is nothing to follow. A zero-width text rect means layout has
+            // not run yet; m_TextWidth is left unchanged so FixedUpdate retries.
+            if (textRT == null || textRT.rect.width == 0f)
             {
                 return;
             }
@@ -84,10 +85,9 @@ namespace Default.Utils
                 RT.pivot = new Vector2(0, RT.pivot.y);
                 if (text.alignment == TextAnchor.MiddleCenter || text.alignment == TextAnchor.LowerCenter || text.alignment == TextAnchor.UpperCenter)
                 {
-                    // Centered text: right edge of the rect, then half the glyph width back in.
-                    // For width 200, pivot 0.5, text 80, spacing 5: 100 + 40 + 5 = 145 past the
-                    // text's x.
-                    RT.anchoredPosition = new Vector2(textRT.rect.width * (1 - textRT.pivot.x) + m_TextWidth / 2 + spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
+                    // Centered text: center of the rect, then half the glyph width out. For
+                    // width 200, pivot 0.5, text 80, spacing 5: 0 + 40 + 5 = 45 past the text's x.
+                    RT.anchoredPosition = new Vector2(textRT.rect.width * (0.5f - textRT.pivot.x) + m_TextWidth / 2 + spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
                 }
                 if (text.alignment == TextAnchor.MiddleLeft || text.alignment == TextAnchor.LowerLeft || text.alignment == TextAnchor.UpperLeft)
                 {
@@ -103,15 +103,15 @@ namespace Default.Utils
                 RT.pivot = new Vector2(1, RT.pivot.y);
                 if (text.alignment == TextAnchor.MiddleCenter || text.alignment == TextAnchor.LowerCenter || text.alignment == TextAnchor.UpperCenter)
                 {
-                    RT.anchoredPosition = new Vector2(textRT.rect.width * textRT.pivot.x - m_TextWidth / 2 - spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
+                    RT.anchoredPosition = new Vector2(textRT.rect.width * (0.5f - textRT.pivot.x) - m_TextWidth / 2 - spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
                 }
                 if (text.alignment == TextAnchor.MiddleLeft || text.alignment == TextAnchor.LowerLeft || text.alignment == TextAnchor.UpperLeft)
                 {
-                    RT.anchoredPosition = new Vector2(spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
+                    RT.anchoredPosition = new Vector2(-spacing + textRT.anchoredPosition.x, RT.anchoredPosition.y);
                 }
                 if (text.alignment == TextAnchor.MiddleRight || text.alignment == TextAnchor.LowerRight || text.alignment == TextAnchor.UpperRight)
                 {
-                    RT.anchoredPosition = new Vector2(-(m_TextWidth + spacing + textRT.anchoredPosition.x), RT.anchoredPosition.y);
+                    RT.anchoredPosition = new Vector2(-(m_TextWidth + spacing) + textRT.anchoredPosition.x, RT.anchoredPosition.y);
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Default.Utils
@@ -72,6 +73,7 @@ namespace Default.Utils
                     }
                 }
                 catch (Exception) { }
+                www.Dispose();
                 Next();
             }
             else
@@ -141,9 +143,9 @@ namespace Default.Utils
                 }
                 else
                 {
-                    // A comma decimal is turned into a dot; parsing still depends on the current
-                    // culture and throws on non-numeric text.
-                    values.Add(Convert.ToSingle(row[i].Replace(',', '.')));
+                    // A comma decimal is turned into a dot and read the same on every device's
+                    // culture; non-numeric text throws.
+                    values.Add(Convert.ToSingle(row[i].Replace(',', '.'), CultureInfo.InvariantCulture));
                 }
             }
             // Trailing zeros are trimmed, so "1,2,0,0" after startIndex gives [1,2]; inner zeros

@@ -65,8 +65,8 @@ namespace Default.Utils
                     textComponent.fontSize = (int)convert;
                 }
             }
-            // Width is set from the measurement at MaxSize, before any shrinking.
-            textComponent.rectTransform.sizeDelta = new Vector2(preferredWidth, textComponent.rectTransform.sizeDelta.y);
+            // Width is set from the measurement at the final size, after any shrinking.
+            textComponent.rectTransform.sizeDelta = new Vector2(textComponent.preferredWidth, textComponent.rectTransform.sizeDelta.y);
             if (AttachedFollowText != null)
             {
                 AttachedFollowText.SetIcon();

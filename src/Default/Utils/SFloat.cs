@@ -8,20 +8,21 @@ namespace Default.Utils
     /// </summary>
     public class SFloat
     {
-        private float _Value;
+        private double _Value;
         private int offset;
 
         public float Value
         {
             get
             {
-                return _Value + offset;
+                return (float)(_Value + offset);
             }
             set
             {
                 // A new offset on every set changes the stored bits even for the same value.
                 offset = Random.Range(-123456, 123456);
-                _Value = value - offset;
+                // The remainder is a double, so the fraction keeps its bits beside the offset.
+                _Value = (double)value - offset;
             }
         }
 

@@ -132,6 +132,7 @@ namespace Default.Utils
                 yield return request;
                 long unixTime = 0;
                 long.TryParse(request.text, out unixTime);
+                request.Dispose();
                 if (unixTime > 0)
                 {
                     DateTime startTime = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Unspecified);

@@ -37,8 +37,8 @@ namespace Dordevel.UI
         private static ScreenController _instance;
         private ScreenLocator _locator;
         /// <summary>
-        /// Set while a scene load started by Show is running; every navigation call returns early
-        /// while it is set.
+        /// Set from the hide before a scene load that Show starts until the scene has loaded;
+        /// every navigation call returns early while it is set.
         /// </summary>
         private static string _waitForLoadedScene;
 
@@ -189,10 +189,11 @@ namespace Dordevel.UI
                     {
                         IScreen previousScreen = _screenStack.Peek();
 
+                        // The guard is set before the hide, so navigation waits out the hide too;
+                        // the rest of the pending state is set right before the load starts.
+                        _waitForLoadedScene = sceneName;
                         previousScreen.Hide(() =>
                         {
-                            // Pending state is set only when the hide finishes, right before the
-                            // load starts.
                             _waitForLoadedScene = sceneName;
                             _pendingArgs = args;
                             _pendingType = typeof(T);
@@ -203,6 +204,7 @@ namespace Dordevel.UI
                     }
                     else if (!shouldReturnToStack)
                     {
+                        _waitForLoadedScene = sceneName;
                         currentScreen.Hide(() =>
                         {
                             _waitForLoadedScene = sceneName;

@@ -58,7 +58,8 @@ namespace Dordevel.UI
         
         private IScreen TryFindScreenInCreated(Type type)
         {
-            _createdScreenList.RemoveAll(item => item == null);
+            // A destroyed screen is null only to UnityEngine.Object's ==, not to the interface's.
+            _createdScreenList.RemoveAll(item => item == null || item is UnityEngine.Object obj && obj == null);
 
             for (int i = 0; i < _createdScreenList.Count; i++)
             {

@@ -181,7 +181,7 @@ namespace Game.Tests
             Assert.Contains(bots, bot => (bot.transform.position - spawns[bot]).magnitude > 3f);
             Assert.Equal(new[] { "ability", "weapon" }, fired.OrderBy(x => x));
             Assert.Contains(bots, bot => GameInfo.DamageTaken[bot.UnitController] > 0f);
-            Assert.True(Shown("HealthBarsController/Bars/Bar[2]/text"));
+            Assert.Equal("HealthBarsController/Bars/Bar[7]/text: \"" + Me.UnitController.Name + "\"", Line("HealthBarsController/Bars/Bar[7]/text"));
 
             UnitObject enemy = Enemies[0];
             enemy.UnitController.Hit(1000f, Me.UnitController);
@@ -197,6 +197,46 @@ namespace Game.Tests
             Assert.True(Me.UnitController.IsAlive && enemy.UnitController.IsAlive);
             Assert.False(Shown("DeathMessage/message"));
             Assert.Contains(UnityEngine.Object.FindObjectOfType<MapInfo>().GetRespPoints(Me.UnitController.Team), point => (point.position - Me.transform.position).magnitude < 0.01f);
+        }
+
+        [Fact]
+        public void ABotDrivesToACrystalFifteenUnitsAway()
+        {
+            FreshStart.NewDevice();
+            FreshStart.Run(BotTakesACrystal);
+        }
+
+        static void BotTakesACrystal()
+        {
+            OpenMap("Map_Crystals", "\"firstCrystalDelay\": 5", "\"firstCrystalDelay\": 500");
+            StopBots();
+            UnitObject bot = Enemies[0];
+            bot.GetComponent<Bot>().enabled = true;
+            // It lands 11 to 19 from the bot, farther from its teammates.
+            UnityEngine.Object.FindObjectOfType<CrystalSpawner>().SpawnCrystal(bot.transform.position + new Vector3(-15f, 0f, 0f));
+            Host.Seconds(10);
+            Assert.Equal(1, UnityEngine.Object.FindObjectOfType<MapInfoCrystals>().UnitsWithCrystals[bot.UnitController]);
+        }
+
+        [Fact]
+        public void ABotFiresAtALiveEnemyWhileADeadOneLiesNearer()
+        {
+            FreshStart.NewDevice();
+            FreshStart.Run(FireByTheDead);
+        }
+
+        static void FireByTheDead()
+        {
+            OpenMap("Map_TDM");
+            StopBots();
+            UnitObject bot = Enemies[0];
+            List<UnitObject> foes = GameInfo.Units.FindAll(unit => unit.UnitController.Team == Me.UnitController.Team);
+            Place(foes[0], bot.transform.position + new Vector3(-5f, 0f, 0f));
+            Place(foes[1], bot.transform.position + new Vector3(0f, 0f, -8f));
+            foes[0].UnitController.Hit(1000f, bot.UnitController);
+            bot.GetComponent<Bot>().enabled = true;
+            Host.Seconds(3);
+            Assert.True(foes[1].UnitController.HealthAmount < 1f);
         }
 
         [Fact]

@@ -36,8 +36,8 @@ namespace Game.AI
 		/// </param>
 		public Vector3 GetRound(Vector3 from, float minDist, float maxDist, Vector3 forward, float recomendedDot = 1f)
 		{
-			List<ValuePair<float, Vector3>> nearestPoints1 = NearestPoints(from, RoundBig, minDist, maxDist, forward);
-			List<ValuePair<float, Vector3>> nearestPoints2 = NearestPoints(from, RoundSmall, minDist, maxDist, forward);
+			List<ValuePair<float, Vector3>> nearestPoints1 = NearestPoints(from, RoundBig, minDist, maxDist, forward, recomendedDot);
+			List<ValuePair<float, Vector3>> nearestPoints2 = NearestPoints(from, RoundSmall, minDist, maxDist, forward, recomendedDot);
 			// Runs for the longer list's length. If the lists differ in length, the longer list's
 			// first point is returned without a path check. If both lists are empty, the loop is
 			// skipped.
@@ -99,7 +99,7 @@ namespace Game.AI
 		public Vector3 GetFreePoint(Vector3 from, float minDist, float maxDist, Vector3 forward, float recomendedDot = 1f)
 		{
 			// Merges all three sets and returns the cheapest point that has a straight path.
-			List<ValuePair<float, Vector3>> nearestPoints = NearestPoints(from, new EnemyRespPoint[] { RoundBig, RoundSmall, OtherPoints }, minDist, maxDist, forward);
+			List<ValuePair<float, Vector3>> nearestPoints = NearestPoints(from, new EnemyRespPoint[] { RoundBig, RoundSmall, OtherPoints }, minDist, maxDist, forward, recomendedDot);
 			for (int i = 0; i < nearestPoints.Count; i++)
 			{
 				if (NavMesh.SamplePosition(from, out NavMeshHit nvmHit, 2f, 1))

@@ -99,6 +99,7 @@ namespace Game.AI
 		{
 			base.Init(unit, mapInfo);
 			navigation = mapInfo.Navigation;
+			ReInit();
 		}
 
 		private void LateUpdate()
@@ -162,6 +163,8 @@ namespace Game.AI
 			if (Mathf.Abs(_lastMyHealth - unit.UnitController.HealthAmount) > 0.005f)
 			{
 				_checkBehaviorTimer -= Mathf.Abs(_lastMyHealth - unit.UnitController.HealthAmount) * 20;
+				if (unit.UnitController.HealthAmount < _lastMyHealth)
+					_hitTime = 0;
 			}
 
 			_lastMyHealth = unit.UnitController.HealthAmount;
@@ -216,7 +219,7 @@ namespace Game.AI
 			{
 				_inputVector.Normalize();
 			}
-			return _inputVector;
+			return new Vector3(-_inputVector.y, 0, _inputVector.x);
 		}
 
 		private void Move()
@@ -253,7 +256,7 @@ namespace Game.AI
 			Vector3 inputDir = (path.corners[1] - transform.position).normalized * Mathf.Min(_nearSpeedKoef, _normalSpeedKoef);
 			_inputVector.x = inputDir.z;
 			// The path direction is written into a 2D input rotated from world XZ: world +z
-			// becomes input x and world -x becomes input y.
+			// becomes input x and world -x becomes input y; MoveDirection turns it back.
 			_inputVector.y = -inputDir.x;
 		}
 
@@ -281,7 +284,7 @@ namespace Game.AI
 			List<UnitObject> visibleObjects = VisibilityController.GetPersonalVisible(unit);
 			if (visibleObjects.Count > 0)
 			{
-				float minCos = 10000;
+				float minCos = float.MaxValue;
 				int minCosID = 0;
 				for (int i = 0; i < visibleObjects.Count; i++)
 				{

@@ -514,9 +514,9 @@ namespace Game.AI
                     {
                         w = 0.9f;
                     }
-                    else if (distMag < 100)
+                    else if (sqrtClosest < 100)
                     {
-                        w = (100 - distMag) * 0.01f;
+                        w = (100 - sqrtClosest) * 0.01f;
                     }
                     w *= weight;
                     if (w > maxWeight)
@@ -972,7 +972,7 @@ namespace Game.AI
             for (int i = 0; i < enemies.Count; i++)
             {
                 float dist = Vector3.Distance(unit.UnitController.Center, enemies[i].UnitController.Center);
-                if (dist > 22)
+                if (dist > 22 || !enemies[i].UnitController.IsAlive)
                 {
                     continue;
                 }
@@ -1127,7 +1127,7 @@ namespace Game.AI
                     {
                         walkPosition = FindRandomPositionAround(movePosition, 3, 5);
                         safety--;
-                        if (safety < 4)
+                        if (safety == 0)
                         {
                             break;
                         }
@@ -1151,8 +1151,8 @@ namespace Game.AI
                     do
                     {
                         walkPosition = FindRandomPositionAround(movePosition, bushCollider.bounds.size.x * 0.3f, bushCollider.bounds.size.x);
-
-                        if (safety < 4)
+                        safety--;
+                        if (safety == 0)
                         {
                             break;
                         }
@@ -1209,7 +1209,7 @@ namespace Game.AI
                 result = Vector3.forward * UnityEngine.Random.Range(minDistance, maxDistance) * (UnityEngine.Random.value > 0.5f ? 1 : -1);
                 result = Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0) * result;
             }
-            while (safety >= 4 && !CheckPosition(from, from + result));
+            while (!CheckPosition(from, from + result) && --safety > 0);
 
             if (safety == 0)
             {

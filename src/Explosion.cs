@@ -35,7 +35,7 @@ public class Explosion : MonoBehaviour
     public virtual void Hide ()
     {
         // Guards against the delayed hide arriving after the object was destroyed.
-        if(gameObject != null) gameObject.SetActive (false);
+        if(this != null) gameObject.SetActive (false);
     }
 
     void FixedUpdate()

@@ -134,8 +134,9 @@ namespace Game
                     {
                         DestroyableObject obj;
                         bool exist = ColliderToTarget(targets[i], out obj);
-                        // Same-team targets take no damage and get no affector.
-                        if(exist && obj != null && obj.Team != senderTeam)
+                        // Same-team targets take no damage and get no affector; a grenade of team -1
+                        // hits every target.
+                        if(exist && obj != null && (senderTeam == -1 || obj.Team != senderTeam))
                         {
                             obj.Hit(weapon.GetDamage(level), sender);
 

@@ -84,7 +84,7 @@ namespace Game
                     }
                     else
                     {
-                        bool needComplicatedGenerate = !isCombatTeam ? i > 2 :Mathf.Abs(local - i) == 1;
+                        bool needComplicatedGenerate = !isCombatTeam ? i > 2 :Mathf.Abs(local - index) == 1;
 
                         // In the complicated case, units already picked for this team are passed
                         // to GetUnitRandom.

@@ -99,9 +99,15 @@ namespace Game
                 }
                 else
                 {
-                    // Units added to the list after Start get their personal list created on the
-                    // fly.
+                    // Units added to the list after Start get their personal list, and their
+                    // team its list, created on the fly.
                     personalVisibility[tanks[i]] = list = new List<UnitObject>();
+
+                    if (teamVisibility.ContainsKey(tanks[i].UnitController.Team) == false)
+                    {
+                        teamVisibility.Add(tanks[i].UnitController.Team, new List<UnitObject>());
+                        teamsID.Add(tanks[i].UnitController.Team);
+                    }
                 }
 
                 for (int j = 0; j < tanks.Count; j++)

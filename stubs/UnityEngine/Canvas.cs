@@ -1,4 +1,4 @@
-// Stand-in for Unity's Canvas, CanvasGroup, TextAnchor, ICanvasRaycastFilter and RectTransformUtility. A root object
+// Stand-in for Unity's Canvas, CanvasGroup, CanvasRenderer, TextAnchor, ICanvasRaycastFilter and RectTransformUtility. A root object
 // holding UI is a screen-space canvas: the screen's centre (640, 360) is where the root sits, one unit a pixel.
 namespace UnityEngine
 {
@@ -28,6 +28,10 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
+    }
+
+    public sealed class CanvasRenderer : Component
+    {
     }
 
     public static class RectTransformUtility

@@ -91,6 +91,13 @@ namespace Game.Tests
             // A dead unit stops; the next life starts at full health.
             enemy.UnitController.Init();
             Assert.Equal(1f, enemy.UnitController.HealthAmount);
+
+            // A unit put away during its shot fires again once it is back.
+            shooter.WeaponController.Shoot(Weapon.Purpose.Basic, Vector3.forward);
+            shooter.gameObject.SetActive(false);
+            shooter.gameObject.SetActive(true);
+            Shoot(shooter, Weapon.Purpose.Basic);
+            Assert.Equal(0.5f, enemy.UnitController.HealthAmount, 3);
         }
 
         [Fact]
@@ -114,6 +121,10 @@ namespace Game.Tests
             Shoot(shooter, Weapon.Purpose.Basic);
 
             Assert.All(targets, target => Assert.Equal(0.88f, target.UnitController.HealthAmount, 3));
+
+            // A burst that never waits is over at once: the next one fires.
+            Shoot(shooter, Weapon.Purpose.Basic);
+            Assert.All(targets, target => Assert.Equal(0.76f, target.UnitController.HealthAmount, 3));
         }
 
         [Fact]
@@ -156,6 +167,12 @@ namespace Game.Tests
             defender.WeaponController.PrepareWeapon(Weapon.Purpose.Ability, false);
             Shoot(shooter, Weapon.Purpose.Basic);
             Assert.Equal(0.75f, defender.UnitController.HealthAmount, 3);
+
+            // Raised twice, it cancels a hit once, and heals nothing more.
+            defender.WeaponController.PrepareWeapon(Weapon.Purpose.Ability, true);
+            defender.WeaponController.PrepareWeapon(Weapon.Purpose.Ability, true);
+            Shoot(shooter, Weapon.Purpose.Basic);
+            Assert.Equal(0.75f, defender.UnitController.HealthAmount, 3);
         }
 
         [Fact]
@@ -185,6 +202,13 @@ namespace Game.Tests
             thrower.WeaponController.ResetCooldown(Weapon.Purpose.Ultimate);
             Shoot(thrower, Weapon.Purpose.Ultimate, 1f);
             Assert.Equal(0.5f, target.UnitController.HealthAmount, 3);
+
+            // A grenade of team -1 takes everyone for an enemy.
+            UnitObject loner = Spawn("Tank_Light", -1, 20f, 0f);
+            UnitObject other = Spawn("Tank_Light", -1, 20f, 5f);
+            loner.WeaponController.ResetCooldown(Weapon.Purpose.Ultimate);
+            Shoot(loner, Weapon.Purpose.Ultimate, 1f);
+            Assert.Equal(0.5f, other.UnitController.HealthAmount, 3);
         }
 
         [Fact]
@@ -217,6 +241,10 @@ namespace Game.Tests
             Assert.False(target.UnitController.IsActive);
             Host.Seconds(2f);
             Assert.True(target.UnitController.IsActive);
+
+            // An effect that has ended leaves the target's death alone.
+            target.UnitController.Hit(1000f, support.UnitController);
+            Assert.False(target.UnitController.IsActive);
         }
     }
 }

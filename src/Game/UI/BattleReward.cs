@@ -130,9 +130,8 @@ namespace Game.UI
                 }
                 else if (showSequence != null && showSequence.IsActive() && showSequence.IsPlaying())
                 {
-                    // The animation is killed on the next ShowCase or ShowExp, not here, so its
-                    // tweens may still finish playing after the skip.
-                    showSequence.onComplete();
+                    // Jumps to the end of the animation and stops its tweens.
+                    showSequence.Kill(true);
                     return;
                 }
                 else

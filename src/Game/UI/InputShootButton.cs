@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace Game.UI
 {
-	[RequireComponent(typeof(RectTransform), typeof(Renderer))]
+	[RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
 	public class InputShootButton : MonoBehaviour
 	{
 		[SerializeField]
@@ -73,7 +73,8 @@ namespace Game.UI
 		public void Init(InputWeapon owner)
 		{
 			this.owner = owner;
-			icon.sprite = owner.WeaponController.Weapons[purpose].Icon;
+			if (icon != null)
+				icon.sprite = owner.WeaponController.Weapons[purpose].Icon;
 
 			// The button is hidden when its image reference is missing.
 			gameObject.SetActive(icon != null);
@@ -81,7 +82,8 @@ namespace Game.UI
 
 		private void Update()
 		{
-			if (fill)
+			// A button whose purpose has no weapon is never given an owner.
+			if (fill && owner)
 			{
 				float max = owner.WeaponController.GetComboMax(purpose);
 				float combo = owner.WeaponController.GetCooldown(purpose);

@@ -71,7 +71,7 @@ namespace Game.UI
 			disputedTeam = 0;
 
 			progress.gameObject.SetActive(true);
-			progress.fillAmount = disputTime / maxDisputTime;
+			progress.fillAmount = disputTimer / disputTime;
 			progress.color = teamColors[disputedTeam == playerTeam ? 0 : 1];
 			overTimeShowed = false;
 			overtimeTimer = 0;

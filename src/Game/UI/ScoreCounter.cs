@@ -43,9 +43,9 @@ namespace Game.UI
 			enemyTeam = playerTeam == 0 ? 1 : 0;
 
 			RefreshScore();
-			// The listener is added on each Init and never removed, so repeated Init stacks
-			// refresh calls.
-			GameInfo.OnScoreChange.AddListener((int team) => RefreshScore());
+			// Removed first, so a repeated Init does not stack refresh calls.
+			GameInfo.OnScoreChange.RemoveListener(OnScoreChange);
+			GameInfo.OnScoreChange.AddListener(OnScoreChange);
 			RefreshTime();
 
 			if (seporatorAnimation != null)
@@ -58,6 +58,18 @@ namespace Game.UI
 		{
 			seporatorActive = !seporatorActive;
 			seporator.SetActive(seporatorActive);
+		}
+
+		void OnScoreChange(int team)
+		{
+			RefreshScore();
+		}
+
+		void OnDestroy()
+		{
+			GameInfo.OnScoreChange.RemoveListener(OnScoreChange);
+			if (seporatorAnimation != null)
+				seporatorAnimation.Kill();
 		}
 
 		void RefreshScore()

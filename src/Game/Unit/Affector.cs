@@ -36,10 +36,7 @@ namespace Game.Unit
 			// Parented to the target so it moves with it and is destroyed along with it.
 			if (transform.parent != target.transform)
 				transform.SetParent(target.transform, false);
-			target.OnDie.AddListener((DestroyableObject _, DestroyableObject __) =>
-			{
-				Stop();
-			});
+			target.OnDie.AddListener(OnTargetDie);
 
 			endTime = Time.fixedTime + weapon.GetAffectTime(level);
 			if (particles)
@@ -80,6 +77,20 @@ namespace Game.Unit
 			StopAllCoroutines();
 			OnFinish.Invoke();
 			Destroy(gameObject);
+		}
+
+		void OnTargetDie(DestroyableObject target, DestroyableObject killer)
+		{
+			Stop();
+		}
+
+		/// <summary>
+		/// An effect that ends before its target dies leaves the target's death alone.
+		/// </summary>
+		void OnDestroy()
+		{
+			if (Target != null)
+				Target.OnDie.RemoveListener(OnTargetDie);
 		}
 
 		protected virtual bool ReadyToDestroy => particles == null || particles.particleCount == 0;

@@ -12,6 +12,10 @@ namespace Game.Unit {
             GameInfo.OnKill.AddListener(OnKill);
         }
 
+        private void OnDestroy() {
+            GameInfo.OnKill.RemoveListener(OnKill);
+        }
+
         private void OnKill(DestroyableObject victim, DestroyableObject killer) {
             // Compares against this unit's controller, so only kills made by the owning unit
             // restore the cooldown.

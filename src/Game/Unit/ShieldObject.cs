@@ -30,6 +30,8 @@ namespace Game.Unit
 
             if (prepare)
             {
+                // Removed first, so a second Prepare(true) does not heal each hit twice.
+                WeaponController.Unit.UnitController.OnHit.RemoveListener(OnHit);
                 WeaponController.Unit.UnitController.OnHit.AddListener(OnHit);
 
                 if (usageRoutine != null)

@@ -108,6 +108,10 @@ namespace Game.Unit {
                 Unit.UnitPhysics.Look(look);
         }
 
+        private void OnDestroy() {
+            GameInfo.OnHit.RemoveListener(OnHit);
+        }
+
         private float timeSincePrepare;
 
         public void PrepareWeapon(Weapon.Purpose purpose, bool prepare) {

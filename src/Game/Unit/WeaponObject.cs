@@ -23,7 +23,7 @@ namespace Game.Unit
 
         public Transform ShootPoint;
 
-        private Coroutine shootRoutine;
+        private bool isShooting;
 
         public readonly UnityEvent OnPrepare = new UnityEvent();
 
@@ -92,18 +92,22 @@ namespace Game.Unit
         /// </summary>
         public void Shoot(DestroyableObject sender, int team, UnitParams unitParams = null)
         {
-            if (shootRoutine != null)
+            if (isShooting)
             {
                 return;
             }
 
             ShootParams shootParams = new ShootParams(sender, Weapon, unitParams, team, WeaponController.Unit.Level);
 
-            shootRoutine = StartCoroutine(ShootRoutine(shootParams));
+            StartCoroutine(ShootRoutine(shootParams));
         }
 
         private IEnumerator ShootRoutine(ShootParams shootParams)
         {
+            // Set by the burst itself, since a burst that never waits ends before StartCoroutine
+            // returns.
+            isShooting = true;
+
             // All timing uses fixed time, so every wait is counted in physics steps.
             float burstEndTime = Time.fixedTime + Weapon.BurstDelay;
 
@@ -137,7 +141,13 @@ namespace Game.Unit
                 OnShootFinish.Invoke();
             }
 
-            shootRoutine = null;
+            isShooting = false;
+        }
+
+        private void OnDisable()
+        {
+            // Deactivating the object stops the burst, so the next call starts a new one.
+            isShooting = false;
         }
 
         protected virtual void DoShoot(ShootParams shootParams, int shotIndex)

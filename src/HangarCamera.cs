@@ -113,8 +113,9 @@ public class HangarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
         CheckAngle();
         CollisionCheck();
         // Velocity blends the old value and this frame's speed in degrees per second so inertia
-        // follows the last drags.
-        _rotateVelocity = _rotateVelocity * 0.5f + delta * 0.5f * (1 / Time.deltaTime);
+        // follows the last drags. Unscaled time, as in Update, keeps it finite while Time.timeScale
+        // is 0.
+        _rotateVelocity = _rotateVelocity * 0.5f + delta * 0.5f * (1 / Time.unscaledDeltaTime);
 
         _dragged = true;
     }

@@ -104,6 +104,7 @@ namespace Hangar {
         }
 
         private void OnDestroy() {
+            Units.OnUnitSelected.RemoveListener(SpawnUnit);
             SavePrefs.Save();
         }
 

@@ -112,6 +112,15 @@ namespace Game.Tests
             Tap("Portrait/Select");
             Assert.True(Shown("BottomBar/Fight"));
             Assert.StartsWith("Tank_Heavy_0", HangarInfo.Unit.BodyObject.name);
+
+            // Back from a battle the hangar loads again: a selection spawns one unit, beside the
+            // one it replaces until the frame ends.
+            Default.LoadLevel.Show("Menu_scene", false);
+            Host.Frames(60);
+            Tap("RightBar/Heroes");
+            Tap("UnitsSelectorCell/Select");
+            Assert.True(Host.Click("Portrait/Select"));
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<UnitHangar>().Length);
         }
 
         [Fact]

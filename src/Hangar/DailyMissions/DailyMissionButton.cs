@@ -268,5 +268,10 @@ namespace Hangar.DailyMissions
             if (title)
                 title.OnLocalized.AddListener(OnTitleLocalized);
         }
+
+        private void OnDestroy()
+        {
+            Data.DailyMissions.Instance.OnMissionChanged.RemoveListener(OnChanged);
+        }
     }
 }

@@ -101,5 +101,10 @@ namespace Hangar.DailyMissions
                 { "show_count", ShowCount },
             });
         }
+
+        private void OnDestroy()
+        {
+            Data.DailyMissions.Instance.OnMissionChanged.RemoveListener(OnMissionChanged);
+        }
     }
 }

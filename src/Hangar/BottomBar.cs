@@ -148,7 +148,6 @@ namespace Hangar
 
             base.Hide(onHideCallback);
             var plugin = DordevelLocator.getPlugin();
-            // InstantHide skips HideQQ, unlike Hide.
             plugin.HideQQ();
         }
 
@@ -172,6 +171,8 @@ namespace Hangar
             }
 
             base.InstantHide();
+            var plugin = DordevelLocator.getPlugin();
+            plugin.HideQQ();
         }
     }
 }

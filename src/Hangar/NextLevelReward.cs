@@ -54,6 +54,7 @@ namespace Hangar
                 case Data.LevelReward.RewardType.Unit:
                     {
                         icon.sprite = Data.UnitsInfo.GetUnit(reward.Value).Icon;
+                        background.color = backBaseColor;
                     }
                     break;
                 case Data.LevelReward.RewardType.Money:

@@ -127,7 +127,7 @@ namespace Hangar.CasePanel
             
             showSequence = DOTween.Sequence();
             // The open sprite is swapped in halfway through the 0.25 s pulse. OnComplete sets it
-            // again in case the sequence is skipped by calling onComplete.
+            // again in case a tap ends the sequence early.
             showSequence.Append(DOVirtual.DelayedCall(0.25f, () =>
             {
                 caseIcon.sprite = caseInfo.IconOpen;
@@ -269,8 +269,6 @@ namespace Hangar.CasePanel
             endSkinPosition.x += (reward.Money.Count - (reward.LootCount - 1.0f) / 2.0f) * 300f;
             showSequence.Join(skinRect.DOScale(1.0f, 0.5f));
             showSequence.Join(skinRect.DOAnchorPos(endSkinPosition, 0.5f));
-                
-            animationOver = true;
 
             showSequence.OnComplete(() =>
             {
@@ -289,14 +287,14 @@ namespace Hangar.CasePanel
 
         public void NextStep()
         {
-            // A tap while a sequence is playing runs its completion handler straight away, jumping
-            // to the end of the current stage, and that handler may start the next stage.
+            // A tap while a sequence is playing completes and kills it straight away, jumping to
+            // the end of the current stage, and its completion handler may start the next stage.
             if (showSequence != null && 
                 showSequence.IsActive() && 
                 showSequence.IsPlaying() && 
                 !showSequence.IsComplete())
             {
-                showSequence.onComplete();
+                showSequence.Kill(true);
             }
             
             if (openCaseNext)
@@ -314,9 +312,9 @@ namespace Hangar.CasePanel
         {
             if (showSequence != null && showSequence.IsActive())
             {
-                // Kill(true) completes the sequence first, so its OnComplete runs before the popup
-                // hides.
-                showSequence.Kill(true);
+                // Killed without completing, so its OnComplete starts no next stage after the
+                // popup hides.
+                showSequence.Kill();
             }
             
             base.Hide(onHideCallback);

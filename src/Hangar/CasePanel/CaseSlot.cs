@@ -44,6 +44,7 @@ namespace Hangar.CasePanel
             {
                 bottomShadow.SetActive(false);
                 speedUpButton.SetActive(false);
+                openText.SetActive(false);
 
                 icon.gameObject.SetActive(false);
                 emptyMessage.SetActive(true);

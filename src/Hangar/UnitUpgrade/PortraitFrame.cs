@@ -14,7 +14,7 @@ namespace Hangar.UnitUpgrade
     /// Skin carousel laid out on a ring. Dragging rotates the front unit's model, and it turns on
     /// its own while not held.
     /// </summary>
-    public class PortraitFrame : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHandler, IPointerDownHandler
+    public class PortraitFrame : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHandler, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] private float rotateSensitive = 1;
 
@@ -225,6 +225,11 @@ namespace Hangar.UnitUpgrade
         {
             // Pressing stops the idle spin even before a drag begins.
             drag = true;
+        }
+
+        public void OnPointerUp(PointerEventData eventData)
+        {
+            drag = false;
         }
 
         private void Update()

@@ -194,7 +194,6 @@ namespace Dordevel.UI
                         _waitForLoadedScene = sceneName;
                         previousScreen.Hide(() =>
                         {
-                            _waitForLoadedScene = sceneName;
                             _pendingArgs = args;
                             _pendingType = typeof(T);
                             
@@ -207,7 +206,6 @@ namespace Dordevel.UI
                         _waitForLoadedScene = sceneName;
                         currentScreen.Hide(() =>
                         {
-                            _waitForLoadedScene = sceneName;
                             _pendingArgs = args;
                             _pendingType = typeof(T);
                             

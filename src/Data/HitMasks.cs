@@ -1,8 +1,7 @@
 namespace Data
 {
     /// <summary>
-    /// Layer indices come first. The Hit constants are literals, so changing a layer index leaves
-    /// them as they are.
+    /// Layer indices come first; the Hit masks are built from them.
     /// </summary>
     public static class HitMasks
     {
@@ -13,9 +12,9 @@ namespace Data
         public const int ShieldLayer    = 12;
         public const int LandPlacedLayer= 13;
         
-        public const int GroundHit      = 1;
-        public const int BulletHit      = 5121;
-        public const int VisionHit      = 1025;
-        public const int TargettingHit  = 2048;
+        public const int GroundHit      = 1 << DefaultLayer;
+        public const int BulletHit      = 1 << DefaultLayer | 1 << TankLayer | 1 << ShieldLayer;
+        public const int VisionHit      = 1 << DefaultLayer | 1 << TankLayer;
+        public const int TargettingHit  = 1 << TargettingLayer;
     }
 }

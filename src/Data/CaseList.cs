@@ -143,14 +143,14 @@ namespace Data
 					throw new ArgumentException("version from GD is not correct");
 				}
 
-				Case columnEditing = null;
+				Case editedCase = null;
 				for (int i = 0; i < rows.Length; i++)
 				{
 					var splittedText = rows[i].Split('\t');
 
 					if (splittedText.Length < 1 || string.IsNullOrEmpty(splittedText[0]))
 					{
-						columnEditing = null;
+						editedCase = null;
 						continue;
 					}
 
@@ -159,47 +159,47 @@ namespace Data
 					{
 						case nameof(Case.ID):
 							int caseId = Convert.ToInt32(splittedText[1]);
-							columnEditing = null;
+							editedCase = null;
 							
 							for (int j = 0; j < _current.items.Count; j++)
 							{
 								if (_current.items[j].ID == caseId)
 								{
-									columnEditing = _current.items[j];
+									editedCase = _current.items[j];
 									break;
 								}
 							}
-							if (columnEditing == null)
+							if (editedCase == null)
 							{
-								columnEditing = new Case {ID = caseId};
-								_current.items.Add(columnEditing);
+								editedCase = new Case {ID = caseId};
+								_current.items.Add(editedCase);
 							}
 
 							// Clears the rewards, so the Resourses rows that follow rebuild the
 							// list from scratch.
-							columnEditing.Resourses = new Case.DropResourse[0];
+							editedCase.Resourses = new Case.DropResourse[0];
 							
 							break;
 						case nameof(Case.TimeToOpen):
 							// A field row before any ID row, or after a blank row, is skipped.
-							if (columnEditing == null) break;
+							if (editedCase == null) break;
 							
 							// Replacing the comma lets "2,5" read as 2.5, and the invariant culture
 							// reads the point as the decimal point on any device.
-							columnEditing.TimeToOpen = Convert.ToSingle(splittedText[1].Replace(',','.'), CultureInfo.InvariantCulture);
+							editedCase.TimeToOpen = Convert.ToSingle(splittedText[1].Replace(',','.'), CultureInfo.InvariantCulture);
 							break;
 						
 						case nameof(Case.Resourses):
-							if (columnEditing == null) break;
+							if (editedCase == null) break;
 
 							
 							// Grows the array by one per row and keeps the earlier rewards in
 							// order.
-							Case.DropResourse[] newResourses = new Case.DropResourse[columnEditing.Resourses.Length + 1];
+							Case.DropResourse[] newResourses = new Case.DropResourse[editedCase.Resourses.Length + 1];
 
-							for (int j = 0; j < columnEditing.Resourses.Length; j++)
+							for (int j = 0; j < editedCase.Resourses.Length; j++)
 							{
-								newResourses[j] = columnEditing.Resourses[j];
+								newResourses[j] = editedCase.Resourses[j];
 							}
 
 							Case.DropResourse newResourse = new Case.DropResourse();
@@ -212,7 +212,7 @@ namespace Data
 							newResourse.MaxCount = Convert.ToInt32(splittedText[4]);
 							newResourses[newResourses.Length - 1] = newResourse;
 							
-							columnEditing.Resourses = newResourses;
+							editedCase.Resourses = newResourses;
 
 							break;
 					}

@@ -44,7 +44,7 @@ namespace Data
         private Mission[] missions;
 
         private const string keyMissionIndex = "DailyMissions_MissionIndex";
-        private const string keyTimeToRefresh = "DailyMissions_TimeOfRefresh";
+        private const string keyTimeOfRefresh = "DailyMissions_TimeOfRefresh";
 
         public static DailyMissions Instance
         {
@@ -92,8 +92,8 @@ namespace Data
 
         public static DateTime TimeOfRefresh
         {
-            get { return DateTime.TryParse(SavePrefs.GetString(keyTimeToRefresh, string.Empty, true), out DateTime time) ? time : DateTime.MinValue; }
-            set { SavePrefs.SetString(keyTimeToRefresh, value.ToString(), true); }
+            get { return DateTime.TryParse(SavePrefs.GetString(keyTimeOfRefresh, string.Empty, true), out DateTime time) ? time : DateTime.MinValue; }
+            set { SavePrefs.SetString(keyTimeOfRefresh, value.ToString(), true); }
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace Data
                         {
                             // Only reached when more empty slots than goal types exist; repeats
                             // are then allowed.
-                            missions[i].Type = (Mission.Goal) types.OfType<Mission.Goal>().ElementAtOrDefault(UnityEngine.Random.Range(0, types.Length));
+                            missions[i].Type = types.OfType<Mission.Goal>().ElementAtOrDefault(UnityEngine.Random.Range(0, types.Length));
                         }
 
                         // Requires a MissionInfo entry for every goal type, otherwise the indexer

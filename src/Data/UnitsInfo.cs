@@ -56,9 +56,9 @@ namespace Data
 				// levels of experience 100 and 150, level 7 gives 150 + 50 * 2 = 250.
 				if(Instance.levels.Count > 2)
 				{
-					var last = Instance.levels[Instance.levels.Count-2];
+					var previous = Instance.levels[Instance.levels.Count-2];
 					var latest = Instance.levels[Instance.levels.Count-1];
-					return Level.Extrapolate(last, latest, level - Instance.levels.Count);
+					return Level.Extrapolate(previous, latest, level - Instance.levels.Count);
 				}
 				// With two or fewer levels past the end, the last level repeats.
 				return Instance.levels[Instance.levels.Count-1];

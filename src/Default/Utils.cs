@@ -81,18 +81,18 @@ namespace Default
 				}
 
 				// The snapshot is taken before cloning, so clones are never used as templates.
-				List<GameObject> to = new List<GameObject>();
+				List<GameObject> templates = new List<GameObject>();
 
 				for (int i = 0; i < parent.childCount; i++)
 				{
-					to.Add(parent.GetChild(i).gameObject);
+					templates.Add(parent.GetChild(i).gameObject);
 				}
 
 				int index = 0;
 				while (parent.childCount < count)
 				{
-					UnityEngine.Object.Instantiate(to[index], parent);
-					index = (index + 1) % to.Count;
+					UnityEngine.Object.Instantiate(templates[index], parent);
+					index = (index + 1) % templates.Count;
 				}
 			}
 

@@ -10,8 +10,7 @@ namespace Default.Utils
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             builder.Append("Player#");
             // Number from 2759 to 98461, since the int upper bound is exclusive.
-            int random = Random.Range(2759, 98462);
-            builder.Append(random);
+            builder.Append(Random.Range(2759, 98462));
 
             for (int i = 0; i < builder.Length; i++) if (builder[i] == '\r' || builder[i] == '\t' || builder[i] == '\n') { builder.Remove(i, 1); i--; }
             return builder.ToString();

@@ -18,8 +18,7 @@ namespace Default.Utils
             get
             {
                 // Always false, so AvaibleMass is false for any non-empty array.
-                bool available = false;
-                return available;
+                return false;
             }
         }
 
@@ -28,8 +27,7 @@ namespace Default.Utils
 
         public override string ToString()
         {
-            string message = string.Empty;
-            return message;
+            return string.Empty;
         }
 
         public static bool AvaibleMass(Requirement[] requirements)

@@ -35,7 +35,7 @@ namespace Game.AI
                 // Casts from 500 above down 2000 on layer 0 only. A point with no ground between y
                 // + 500 and y − 1500 keeps its position.
                 p.y += 500;
-                if (Physics.Raycast(p, Vector3.down, out RaycastHit hit, 2000, 1 << 0))
+                if (Physics.Raycast(p, Vector3.down, out RaycastHit hit, 2000, Data.HitMasks.GroundHit))
                 {
                     Points[i] = hit.point;
                 }

@@ -36,46 +36,46 @@ namespace Game.AI
 		/// </param>
 		public Vector3 GetRound(Vector3 from, float minDist, float maxDist, Vector3 forward, float recomendedDot = 1f)
 		{
-			List<ValuePair<float, Vector3>> nearestPoints1 = NearestPoints(from, RoundBig, minDist, maxDist, forward, recomendedDot);
-			List<ValuePair<float, Vector3>> nearestPoints2 = NearestPoints(from, RoundSmall, minDist, maxDist, forward, recomendedDot);
+			List<ValuePair<float, Vector3>> bigPoints = NearestPoints(from, RoundBig, minDist, maxDist, forward, recomendedDot);
+			List<ValuePair<float, Vector3>> smallPoints = NearestPoints(from, RoundSmall, minDist, maxDist, forward, recomendedDot);
 			// Runs for the longer list's length. If the lists differ in length, the longer list's
 			// first point is returned without a path check. If both lists are empty, the loop is
 			// skipped.
-			for (int i = Mathf.Max(nearestPoints1.Count, nearestPoints2.Count), j = 0; j < i; j++)
+			for (int i = Mathf.Max(bigPoints.Count, smallPoints.Count), j = 0; j < i; j++)
 			{
-				if (nearestPoints2.Count < i)
+				if (smallPoints.Count < i)
 				{
-					return nearestPoints1[j].Value;
+					return bigPoints[j].Value;
 				}
-				if (nearestPoints1.Count < i)
+				if (bigPoints.Count < i)
 				{
-					return nearestPoints2[j].Value;
+					return smallPoints[j].Value;
 				}
 
 				// Snaps from to the NavMesh within 2 units on area mask 1. If that fails, this
 				// index is skipped.
 				if (NavMesh.SamplePosition(from, out NavMeshHit nvmHit, 2f, 1))
 				{
-					NavMeshPath np1 = new NavMeshPath();
-					NavMeshPath np2 = new NavMeshPath();
-					NavMesh.CalculatePath(nvmHit.position, nearestPoints2[j].Value, 1, np1);
-					NavMesh.CalculatePath(nvmHit.position, nearestPoints1[j].Value, 1, np2);
+					NavMeshPath pathToSmall = new NavMeshPath();
+					NavMeshPath pathToBig = new NavMeshPath();
+					NavMesh.CalculatePath(nvmHit.position, smallPoints[j].Value, 1, pathToSmall);
+					NavMesh.CalculatePath(nvmHit.position, bigPoints[j].Value, 1, pathToBig);
 					// Two corners means a straight path with only start and end. A failed path has
 					// no corners.
-					if (np1.corners.Length == 2)
+					if (pathToSmall.corners.Length == 2)
 					{
-						if (np2.corners.Length == 2)
+						if (pathToBig.corners.Length == 2)
 						{
-							// Chooses between the two candidates by cost. Point 1 wins with
-							// probability k2/(k1 + k2), so with costs 10 and 30 it is picked 75%
-							// of the time.
-							return (UnityEngine.Random.Range(-nearestPoints2[j].Key, nearestPoints1[j].Key) < 0f ? nearestPoints1[j] : nearestPoints2[j]).Value;
+							// Chooses between the two candidates by cost. The big circle's point wins
+							// with probability smallCost/(bigCost + smallCost), so with costs 10 and
+							// 30 it is picked 75% of the time.
+							return (UnityEngine.Random.Range(-smallPoints[j].Key, bigPoints[j].Key) < 0f ? bigPoints[j] : smallPoints[j]).Value;
 						}
-						return nearestPoints2[j].Value;
+						return smallPoints[j].Value;
 					}
-					else if (np2.corners.Length == 2)
+					else if (pathToBig.corners.Length == 2)
 					{
-						return nearestPoints1[j].Value;
+						return bigPoints[j].Value;
 					}
 				}
 			}
@@ -104,9 +104,9 @@ namespace Game.AI
 			{
 				if (NavMesh.SamplePosition(from, out NavMeshHit nvmHit, 2f, 1))
 				{
-					NavMeshPath np2 = new NavMeshPath();
-					NavMesh.CalculatePath(nvmHit.position, nearestPoints[i].Value, 1, np2);
-					if (np2.corners.Length == 2)
+					NavMeshPath path = new NavMeshPath();
+					NavMesh.CalculatePath(nvmHit.position, nearestPoints[i].Value, 1, path);
+					if (path.corners.Length == 2)
 					{
 						return nearestPoints[i].Value;
 					}

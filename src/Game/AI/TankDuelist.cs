@@ -129,7 +129,6 @@ namespace Game.AI
 			{
 				if (_checkAttackTargetTimer < 0)
 				{
-					bool haveCurrentCrosshair = _currentAttackTarget != null;
 					_currentAttackTarget = GetAttackTarget();
 					if (_currentAttackTarget != null)
 					{
@@ -284,8 +283,8 @@ namespace Game.AI
 			List<UnitObject> visibleObjects = VisibilityController.GetPersonalVisible(unit);
 			if (visibleObjects.Count > 0)
 			{
-				float minCos = float.MaxValue;
-				int minCosID = 0;
+				float minScore = float.MaxValue;
+				int minScoreIndex = 0;
 				for (int i = 0; i < visibleObjects.Count; i++)
 				{
 					if (!visibleObjects[i].UnitController.IsActive)
@@ -294,20 +293,20 @@ namespace Game.AI
 					Vector3 toTankVector = visibleObjects[i].UnitController.Center - unit.UnitController.Center;
 					Vector3 forwardVector = (unit.WeaponController.GetTargetPosition() - unit.UnitController.Center);
 
-					// Despite the names, this is distance times the dot product with the aim
+					// The score is distance times the dot product with the aim
 					// direction, so the smallest value wins: enemies behind the turret score
 					// negative and are preferred, then near ones in front.
-					float crossProduct = toTankVector.magnitude * Vector3.Dot(toTankVector, forwardVector);
-					if (crossProduct < minCos)
+					float score = toTankVector.magnitude * Vector3.Dot(toTankVector, forwardVector);
+					if (score < minScore)
 					{
-						minCos = crossProduct;
-						minCosID = i;
+						minScore = score;
+						minScoreIndex = i;
 					}
 				}
-				if (!visibleObjects[minCosID].UnitController.IsActive)
+				if (!visibleObjects[minScoreIndex].UnitController.IsActive)
 					return null;
 
-				return visibleObjects[minCosID].UnitController;
+				return visibleObjects[minScoreIndex].UnitController;
 			}
 
 			return null;
@@ -445,8 +444,7 @@ namespace Game.AI
 					{
 						fastRunDirection = transform.position - navigation.Center.position;
 					}
-					fastRunDirection = navigation.GetFreePoint(transform.position, 20f, 80, fastRunDirection, 0.7f);
-					_movePoint = fastRunDirection;
+					_movePoint = navigation.GetFreePoint(transform.position, 20f, 80, fastRunDirection, 0.7f);
 					_checkMoveTimer = 10;
 					break;
 				case DuelistBehavior.RandomyRun:
@@ -460,20 +458,17 @@ namespace Game.AI
 					{
 						randomTarget = transform.position - navigation.Center.position;
 					}
-					randomTarget = navigation.GetFreePoint(transform.position, 20f, 80, randomTarget, 0.55f);
-					_movePoint = randomTarget;
+					_movePoint = navigation.GetFreePoint(transform.position, 20f, 80, randomTarget, 0.55f);
 					_checkMoveTimer = 10;
 					break;
 				case DuelistBehavior.MoveFree:
 					_normalSpeedKoef = 0.75f;
-					Vector3 freePoint = navigation.GetFreePoint(transform.position, 20f, 80, transform.forward, Random.Range(0.4f, 0.9f));
-					_movePoint = freePoint;
+					_movePoint = navigation.GetFreePoint(transform.position, 20f, 80, transform.forward, Random.Range(0.4f, 0.9f));
 					_checkMoveTimer = 10;
 					break;
 				case DuelistBehavior.MoveAround:
 					_normalSpeedKoef = 0.75f;
-					Vector3 roundPoint = navigation.GetRound(transform.position, 20f, 200, transform.forward, 0.75f);
-					_movePoint = roundPoint;
+					_movePoint = navigation.GetRound(transform.position, 20f, 200, transform.forward, 0.75f);
 					_checkMoveTimer = 10;
 					break;
 				case DuelistBehavior.MoveAndAttack:
@@ -487,8 +482,7 @@ namespace Game.AI
 					{
 						moveAround = navigation.Center.position - transform.position;
 					}
-					moveAround = navigation.GetRound(transform.position, 20f, 200, moveAround, 0.65f);
-					_movePoint = moveAround;
+					_movePoint = navigation.GetRound(transform.position, 20f, 200, moveAround, 0.65f);
 					_checkMoveTimer = 10;
 					break;
 				case DuelistBehavior.SemiAttack:
@@ -502,8 +496,7 @@ namespace Game.AI
 					{
 						semiAttack = navigation.Center.position - transform.position;
 					}
-					semiAttack = navigation.GetFreePoint(transform.position, 20f, 80, semiAttack, 0.4f);
-					_movePoint = semiAttack;
+					_movePoint = navigation.GetFreePoint(transform.position, 20f, 80, semiAttack, 0.4f);
 					_checkMoveTimer = 10;
 					break;
 			}

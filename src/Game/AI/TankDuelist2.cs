@@ -77,8 +77,7 @@ namespace Game.AI
 
             calcBehaviourWeights = new Dictionary<BehaviourState, float>();
 
-            Array vals = Enum.GetValues(typeof(BehaviourState));
-            foreach (object state in vals)
+            foreach (object state in Enum.GetValues(typeof(BehaviourState)))
             {
                 calcBehaviourWeights.Add((BehaviourState)state, 0);
             }
@@ -492,7 +491,7 @@ namespace Game.AI
                 {
                     float weight = 1;
                     Vector3 distVectorMax = unit.UnitController.Center - crystals.Crystals[i].transform.position;
-                    float distMag = distVectorMax.sqrMagnitude;
+                    float sqrDist = distVectorMax.sqrMagnitude;
 
                     for (int j = 0; j < crystals.Crystals.Count; j++)
                     {
@@ -509,7 +508,7 @@ namespace Game.AI
                         }
                     }
                     float w = 0;
-                    float sqrtClosest = Mathf.Sqrt(distMag);
+                    float sqrtClosest = Mathf.Sqrt(sqrDist);
                     if (sqrtClosest < 10f)
                     {
                         w = 0.9f;
@@ -521,7 +520,7 @@ namespace Game.AI
                     w *= weight;
                     if (w > maxWeight)
                     {
-                        closestCrystals = distMag;
+                        closestCrystals = sqrDist;
                         maxWeight = w;
                         maxWeightIndex = i;
                     }
@@ -787,9 +786,9 @@ namespace Game.AI
 
         private float CalcAmbush()
         {
-            List<UnitObject> teamVisibleUnits = VisibilityController.GetPersonalVisible(unit);
+            List<UnitObject> visibleUnits = VisibilityController.GetPersonalVisible(unit);
             // No ambush while this bot is seen and itself sees enemies.
-            if (unit.UnitController.IsVisible && teamVisibleUnits.Count > 0)
+            if (unit.UnitController.IsVisible && visibleUnits.Count > 0)
             {
                 return 0;
             }
@@ -893,7 +892,7 @@ namespace Game.AI
 
                 // Carried crystals push toward retreat. Up to 12 crystals add count/12 (6 adds
                 // 0.5). Above that the addition approaches 1/1.2, so 20 adds about 0.83.
-                result += (float)ownCrystals / Mathf.Max(12, ownCrystals * 1.2f);
+                result += ownCrystals / Mathf.Max(12, ownCrystals * 1.2f);
             }
             return result;
         }

@@ -119,7 +119,7 @@ namespace Game
                 return;
             }
 
-            Collider[] targets = Physics.OverlapSphere(transform.position, explosionRadius, 5121);
+            Collider[] targets = Physics.OverlapSphere(transform.position, explosionRadius, Data.HitMasks.BulletHit);
 
             for(int i = 0; i < targets.Length; ++i)
             {
@@ -127,7 +127,7 @@ namespace Game
                 // Casts toward the nearest point of each target, so a target only takes damage
                 // when nothing else is hit first, which lets cover block the blast.
                 if(Physics.Raycast(transform.position, targets[i].ClosestPoint(transform.position) - transform.position,
-                    out hit, explosionRadius, 5121))
+                    out hit, explosionRadius, Data.HitMasks.BulletHit))
                 {
 
                     if(hit.collider == targets[i])

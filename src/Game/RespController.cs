@@ -15,8 +15,7 @@ namespace Game {
             this.map = map;
 
             foreach (UnitObject unit in GameInfo.Units) {
-                UnitObject respawned = unit;
-                unit.UnitController.OnDie.AddListener((who, from) => StartCoroutine(Respawn(respawned)));
+                unit.UnitController.OnDie.AddListener((who, from) => StartCoroutine(Respawn(unit)));
                 Spawn(unit);
             }
         }

@@ -24,8 +24,7 @@ namespace Game.UI
             // queried.
             playerTank.UnitController.SetControl(new UnitController.MoveDirection(() => persMove.WorldDirection));
 
-            var resPath = "UI/InputWeapon";
-            var inputWeapon = Instantiate(Resources.Load<GameObject>(resPath)).GetComponentInChildren<InputWeapon>();
+            var inputWeapon = Instantiate(Resources.Load<GameObject>("UI/InputWeapon")).GetComponentInChildren<InputWeapon>();
             inputWeapon.Init(playerTank.WeaponController);
 
             Instantiate(Resources.Load<AimArea>("UI/AimArea"), playerTank.transform);

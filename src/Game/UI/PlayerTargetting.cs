@@ -50,9 +50,9 @@ namespace Game.UI
 
 			clicks++;
 
-			// The 2048 mask limits the ray to one layer; the hit must carry a
+			// The targeting mask limits the ray to one layer; the hit must carry a
 			// DestroyableObjectCollider.
-			if (Physics.Raycast(ray, out hit, 100, 2048))
+			if (Physics.Raycast(ray, out hit, 100, Data.HitMasks.TargettingHit))
 			{
 				var visionTarget = hit.collider.GetComponent<DestroyableObjectCollider>();
 				if (visionTarget != null)
@@ -61,12 +61,12 @@ namespace Game.UI
 
 			if (target != null)
 			{
-				// Despite the name, this list holds units visible to the player's team, and a tap
-				// selects only a unit in that list.
-				var allyTanks = VisibilityController.GetTeamVisible(tank.UnitController.Team);
-				for (int i = 0; i < allyTanks.Count; i++)
+				// This list holds the enemies the player's team sees, and a tap selects only a unit
+				// in that list.
+				var visibleEnemies = VisibilityController.GetTeamVisible(tank.UnitController.Team);
+				for (int i = 0; i < visibleEnemies.Count; i++)
 				{
-					if (allyTanks[i].UnitController == target)
+					if (visibleEnemies[i].UnitController == target)
 					{
 						SelectTarget(target);
 						// A manual pick blocks auto-targeting for 5 seconds.
@@ -115,10 +115,10 @@ namespace Game.UI
 					if (enemyUnitController != null)
 					{
 						bool visible = false;
-						var allyTanks = VisibilityController.GetTeamVisible(tank.UnitController.Team);
-						for (int i = 0; i < allyTanks.Count; i++)
+						var visibleEnemies = VisibilityController.GetTeamVisible(tank.UnitController.Team);
+						for (int i = 0; i < visibleEnemies.Count; i++)
 						{
-							if (allyTanks[i].UnitController == enemyUnitController)
+							if (visibleEnemies[i].UnitController == enemyUnitController)
 							{
 								visible = true;
 								break;
@@ -135,32 +135,32 @@ namespace Game.UI
 			}
 			if (autotarget && lockAutotarget <= 0f)
 			{
-				var allyTanks = VisibilityController.GetTeamVisible(tank.UnitController.Team);
-				if (allyTanks.Count > 0)
+				var visibleEnemies = VisibilityController.GetTeamVisible(tank.UnitController.Team);
+				if (visibleEnemies.Count > 0)
 				{
 					// Starts above any reachable distance. Only live units within SeekDistance can
 					// win.
 					float distance = 10000;
-					int closestAlly = -1;
-					for (int i = 0; i < allyTanks.Count; i++)
+					int closestEnemy = -1;
+					for (int i = 0; i < visibleEnemies.Count; i++)
 					{
-						if (!allyTanks[i].UnitController.IsAlive)
+						if (!visibleEnemies[i].UnitController.IsAlive)
 							continue;
-						Vector3 direction = allyTanks[i].UnitController.Center - tank.UnitController.Center;
+						Vector3 direction = visibleEnemies[i].UnitController.Center - tank.UnitController.Center;
 						float magnitude = direction.magnitude;
 						if (magnitude <= SeekDistance)
 						{
 							if (magnitude < distance)
 							{
 								distance = magnitude;
-								closestAlly = i;
+								closestEnemy = i;
 							}
 						}
 					}
 
-					if (closestAlly >= 0)
+					if (closestEnemy >= 0)
 					{
-						SelectTarget(allyTanks[closestAlly].UnitController);
+						SelectTarget(visibleEnemies[closestEnemy].UnitController);
 						// Auto-targeting runs again one second later, so the nearest target is
 						// picked again each second.
 						lockAutotarget = 1f;

@@ -61,7 +61,7 @@ namespace Game.UI
 			else if (value > 1)
 				value = 1;
 			// Segments below count take the reload colour, e.g. 4 images at 0.6 give count 2.
-			int count = (int)((float)images.Length * value);
+			int count = (int)(images.Length * value);
 			for (int i = 0; i < images.Length; i++)
 			{
 				images[i].color = i >= count ? normalColor : reloadColor;

@@ -53,8 +53,8 @@ namespace Game.Unit {
             obj.UnitParams = new UnitParams(unit.Unit, obj.Level);
             obj.UnitRenderer = go.AddComponent<UnitRenderer>();
 
-            // Layer 10 is applied to the root only; children keep the layers from their prefabs.
-            go.layer = 10;
+            // The tank layer is applied to the root only; children keep the layers from their prefabs.
+            go.layer = HitMasks.TankLayer;
 
             return obj;
         }

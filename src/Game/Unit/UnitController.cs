@@ -82,14 +82,14 @@ namespace Game.Unit {
         }
 
         public void OnTriggerEnter(Collider other) {
-            // Layer 9 marks hiding zones.
-            if (other.gameObject.layer == 9) {
+            // The hide layer marks hiding zones.
+            if (other.gameObject.layer == Data.HitMasks.HideLayer) {
                 HideColliders.Add(other);
             }
         }
 
         private void OnTriggerExit(Collider other) {
-            if (other.gameObject.layer == 9) {
+            if (other.gameObject.layer == Data.HitMasks.HideLayer) {
                 HideColliders.Remove(other);
             }
         }

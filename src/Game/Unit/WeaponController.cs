@@ -63,9 +63,7 @@ namespace Game.Unit {
             var aimPredictionTime =
                 Mathf.Min(maxAimPredictionTime, directAimDirection.magnitude / weapon.BulletSpeed);
 
-            var predictedAimDirection = directAimDirection + TargetVelocity * aimPredictionTime;
-
-            return predictedAimDirection;
+            return directAimDirection + TargetVelocity * aimPredictionTime;
         }
 
         private bool AutoAim => aimDirection.sqrMagnitude < 0.01f;
@@ -138,21 +136,21 @@ namespace Game.Unit {
 
             // Each shot spends one full charge; a value below 1 means the weapon is not ready.
             if (weaponCooldown.TryGetValue(purpose, out var value) && value >= 1) {
-                var weapon = Unit.GetWeaponObject(purpose);
+                var weaponObject = Unit.GetWeaponObject(purpose);
+                if (weaponObject == null) {
+                    return;
+                }
+
+                var weapon = Unit.GetWeapon(purpose);
                 if (weapon == null) {
                     return;
                 }
 
-                var w = Unit.GetWeapon(purpose);
-                if (w == null) {
-                    return;
-                }
-
-                weapon.Shoot(Unit.UnitController, Unit.UnitController.Team, Unit.UnitParams);
+                weaponObject.Shoot(Unit.UnitController, Unit.UnitController.Team, Unit.UnitParams);
                 // The fractional remainder is kept, so 2.7 charges become 1.7.
                 weaponCooldown[purpose] = value - 1f;
 
-                OnWeaponShoot.Invoke(Unit.UnitController, w);
+                OnWeaponShoot.Invoke(Unit.UnitController, weapon);
             } else if (Unit == GameInfo.PlayerUnit) {
                 Dordevel.SoundManager.Play("empty", false);
             }
@@ -178,7 +176,7 @@ namespace Game.Unit {
         public Vector3 GetHitPosition() {
             var basicWeapon = Unit.GetWeaponObject(Weapon.Purpose.Basic);
             var hits = Physics.RaycastAll(basicWeapon.ShootPoint.position, basicWeapon.ShootPoint.forward, 100f,
-                5121);
+                Data.HitMasks.BulletHit);
             if (hits != null && hits.Length > 0) {
                 // Sorted so the first hit not skipped is the nearest one.
                 Default.Utils.Utils.SortRaycastResult(hits);
@@ -191,9 +189,9 @@ namespace Game.Unit {
                         }
                     }
 
-                    // Skips this unit itself and same-team objects on layer 12.
+                    // Skips this unit itself and same-team objects on the shield layer.
                     if (obj != null && (obj == Unit.UnitController ||
-                                        (obj.gameObject.layer == 12 &&
+                                        (obj.gameObject.layer == Data.HitMasks.ShieldLayer &&
                                          obj.Team == Unit.UnitController.Team)))
                         continue;
 

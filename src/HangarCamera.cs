@@ -99,10 +99,9 @@ public class HangarCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
             return;
 
         Vector3 delta;
-        Vector2 deltaPixel = eventData.delta;
         // Horizontal drag turns yaw and vertical drag turns pitch; dividing by screen width keeps
         // speed alike on all resolutions.
-        delta = new Vector3(-deltaPixel.y, eventData.delta.x) * DragKoef / Screen.width;
+        delta = new Vector3(-eventData.delta.y, eventData.delta.x) * DragKoef / Screen.width;
 
         if (delta.magnitude > MaxSpeed)
         {

@@ -135,8 +135,7 @@ namespace Hangar
 
             base.Show(args);
 
-            var plugin = DordevelLocator.getPlugin();
-            plugin.ShowQQ();
+            DordevelLocator.getPlugin().ShowQQ();
         }
 
         public override void Hide(Action onHideCallback)
@@ -147,8 +146,7 @@ namespace Hangar
             }
 
             base.Hide(onHideCallback);
-            var plugin = DordevelLocator.getPlugin();
-            plugin.HideQQ();
+            DordevelLocator.getPlugin().HideQQ();
         }
 
         public override void InstantShow()
@@ -159,8 +157,7 @@ namespace Hangar
             }
 
             base.InstantShow();
-            var plugin = DordevelLocator.getPlugin();
-            plugin.ShowQQ();
+            DordevelLocator.getPlugin().ShowQQ();
         }
 
         public override void InstantHide()
@@ -171,8 +168,7 @@ namespace Hangar
             }
 
             base.InstantHide();
-            var plugin = DordevelLocator.getPlugin();
-            plugin.HideQQ();
+            DordevelLocator.getPlugin().HideQQ();
         }
     }
 }

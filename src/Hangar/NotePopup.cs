@@ -59,7 +59,7 @@ namespace Hangar
             instance = FindObjectOfType<NotePopup>();
             if (instance == null)
             {
-                instance = Instantiate(Resources.Load<NotePopup>("NotePopup")) as NotePopup;
+                instance = Instantiate(Resources.Load<NotePopup>("NotePopup"));
             }
         }
 
@@ -116,8 +116,7 @@ namespace Hangar
             // 300 gives a count of 2 and a field width of 300. The height always gets 60 extra.
             int widthMaxCount = Mathf.CeilToInt(width / maxWidth);
             
-            Vector2 size = new Vector2(widthMaxCount > 1 ? maxWidth : width, height + 60);
-            field.sizeDelta = size;
+            field.sizeDelta = new Vector2(widthMaxCount > 1 ? maxWidth : width, height + 60);
         }
 
         private void SetAllow(Allow allow)

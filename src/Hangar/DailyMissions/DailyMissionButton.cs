@@ -132,9 +132,8 @@ namespace Hangar.DailyMissions
                 var spriteState = button.spriteState;
                 var selectedSprite = mission.IsHard ? hardSprite : easySprite;
                 button.image.sprite = selectedSprite;
-                Sprite sprite = selectedSprite;
-                spriteState.highlightedSprite = sprite;
-                spriteState.pressedSprite = sprite;
+                spriteState.highlightedSprite = selectedSprite;
+                spriteState.pressedSprite = selectedSprite;
                 button.spriteState = spriteState;
             }
 
